@@ -1,0 +1,21 @@
+using ZenriTec.Objects.Base;
+using ZenriTec.Objects.Entities.Satelite;
+using ZenriTec.Objects.Entities.Ships;
+using ZenriTec.Objects.Game.World;
+using FlatRedBall;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework;
+
+namespace ZenriTec.Objects.Game.AI
+{
+    /// <summary>
+    /// Holds no state or behaviour; the constructor does nothing.
+    /// </summary>
+    public class BetterAI
+    {
+
+        public BetterAI()
+        {
+        }
+    }
+}

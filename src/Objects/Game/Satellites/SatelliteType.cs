@@ -1,0 +1,7 @@
+namespace ZenriTec.Objects.Game.Satellites
+{
+    /// <summary>
+    /// Kinds of satellites.
+    /// </summary>
+    public enum SatelliteType { Ship, Energy, Heal }
+}

@@ -1,0 +1,7 @@
+namespace ZenriTec.Objects.Game.Schmoks
+{
+    /// <summary>
+    /// Kinds of schmoks.
+    /// </summary>
+    public enum SchmokType { Energy, Tech }
+}

@@ -1,0 +1,10 @@
+namespace ZenriTec.SunBurn
+{
+    /// <summary>
+    /// Selects the SunBurn rendering path.
+    /// </summary>
+    public enum SunburnRenderer
+    {
+        Forward, Deferred
+    }
+}
