@@ -9,18 +9,19 @@ namespace ZenriTec
     using FlatRedBall.Graphics;
     using FlatRedBall.Audio;
 
-    using ZenriTec.ParticleEngine;
-    using ZenriTec.Sounds;
-    using ZenriTec.Storage;
-    using ZenriTec.Screens;
-    using ZenriTec.Screens.Base;
-    using ZenriTec.SunBurn;
-    using ZenriTec.Config;
-    using ZenriTec.Awardments;
+    using global::ZenriTec.ParticleEngine;
+    using global::ZenriTec.Sounds;
+    using global::ZenriTec.Storage;
+    using global::ZenriTec.Screens;
+    using global::ZenriTec.Screens.Base;
+    using global::ZenriTec.SunBurn;
+    using global::ZenriTec.Config;
+    using global::ZenriTec.Awardments;
 
-    using ZenriTec.Objects.ComboSystem;
-    using ZenriTec.Screens.Multiplayer;
+    using global::ZenriTec.Objects.ComboSystem;
+    using global::ZenriTec.Screens.Multiplayer;
     using SynapseGaming.LightingSystem.Rendering;
+    using SpriteManager = FlatRedBall.SpriteManager;
     using Microsoft.Xna.Framework.Graphics;
 
     using EasyStorage;

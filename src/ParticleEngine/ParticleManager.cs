@@ -12,6 +12,7 @@ using ProjectMercury.Controllers;
 using ProjectMercury.Emitters;
 using ProjectMercury.Modifiers;
 using ZenriTec.Objects.Base;
+using Range = ProjectMercury.Range;
 
 namespace ZenriTec.ParticleEngine
 {

@@ -1,6 +1,4 @@
 using System.Linq;
-using ZenriTec.Main;
-using ZenriTec.Screens.Gui;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using FlatRedBall;

@@ -22,19 +22,20 @@ namespace ZenriTec.Screens
 	using FlatRedBall.Graphics.Particle;
 	using SynapseGaming.LightingSystem.Core;
 	using SynapseGaming.LightingSystem.Rendering;
+	using SpriteManager = FlatRedBall.SpriteManager;
 	using SynapseGaming.LightingSystem.Effects;
 	
-	using ZenriTec.Screens.Base;
-	using ZenriTec.Screens.Windows;
-	using ZenriTec.ParticleEngine;
-	using ZenriTec.Objects.ComboSystem;
-	using ZenriTec.Objects.Game;
-	using ZenriTec.Objects.Base;
-	using ZenriTec.Awardments;
-	using ZenriTec.Sounds;
-	using ZenriTec.Storage;
-	using ZenriTec.Config;
-	using ZenriTec.SunBurn;
+	using global::ZenriTec.Screens.Base;
+	using global::ZenriTec.Screens.Windows;
+	using global::ZenriTec.ParticleEngine;
+	using global::ZenriTec.Objects.ComboSystem;
+	using global::ZenriTec.Objects.Game;
+	using global::ZenriTec.Objects.Base;
+	using global::ZenriTec.Awardments;
+	using global::ZenriTec.Sounds;
+	using global::ZenriTec.Storage;
+	using global::ZenriTec.Config;
+	using global::ZenriTec.SunBurn;
 	#endregion
 	public class MainMenuScreen : Screen
 	{
@@ -816,7 +817,7 @@ namespace ZenriTec.Screens
             }
             // Particles, input and the loading check run only while no asynchronous load is under
             // way.
-            if (mLoadState == AsyncLoadingState.None)
+            if (mLoadState == AsyncLoadingState.NotStarted)
             {
                 #region Non Static Particle Effects
                 ParticleManager.Instance.TriggerEffect("ScreenMidLine", new Vector3(0, 0, 0));

@@ -345,7 +345,7 @@ namespace ZenriTec.Screens
 
             // Input, moon rotation and particles run only while no async load is in progress. Once
             // loading is Done the screen moves on.
-            if (mLoadState == AsyncLoadingState.None)
+            if (mLoadState == AsyncLoadingState.NotStarted)
             {
                 if (mScreenState == ScreenState.Running)
                 {
@@ -491,7 +491,7 @@ namespace ZenriTec.Screens
                 else if(mScreenState == ScreenState.LoadingAnimation && mLoadingBoxSprite.Z == 0)
                 {
                     // StartAsyncLoad is called every frame while waiting; it stops once
-                    // AsyncLoadingState leaves None on the next frame and the outer branch is no
+                    // AsyncLoadingState leaves NotStarted on the next frame and the outer branch is no
                     // longer taken.
                     this.StartAsyncLoad(mNextScreen);
                 }

@@ -179,7 +179,7 @@ namespace ZenriTec.Screens
                 mLoadState = this.AsyncLoadingState;
             }
 
-            if (mLoadState == Base.AsyncLoadingState.None)
+            if (mLoadState == Base.AsyncLoadingState.NotStarted)
             {
                 if (mScreenState == ScreenState.Running)
                 {

@@ -186,7 +186,7 @@ namespace ZenriTec.Sounds
 		/// When multi is false, the cached instance is reused, and names not registered in Init are
 		/// ignored.
 		/// </summary>
-		public void PlaySoundFx(string name, bool multi)
+		public void PlaySoundFx(string name, bool multi = false)
 		{
 			if (multi)
 			{

@@ -11,21 +11,11 @@ using SynapseGaming.LightingSystem.Rendering;
 using SynapseGaming.LightingSystem.Rendering.Deferred;
 using SynapseGaming.LightingSystem.Rendering.Forward;
 using SynapseGaming.LightingSystem.Shadows;
-using ZenriTec.Extra;
 using ZenriTec.Objects.Base;
 using ZenriTec.ParticleEngine;
 
 namespace ZenriTec.SunBurn
 {
-	/// <summary>
-	/// Picks which SunBurn render managers Init builds.
-	/// </summary>
-	public enum SunburnRenderer
-	{
-		Forward,
-		Deferred
-	}
-
 	/// <summary>
 	/// Singleton that owns the SunBurn scene, frame buffers and render-state handoff to
 	/// FlatRedBall.

@@ -42,7 +42,7 @@ namespace ZenriTec.Objects.Base
 		private readonly string mCallingMethodStr;
 		private MethodInfo mCallingMethod;
 
-		public ReflectionAction (T callingObject, string callingMethod, object[] param) : base(param)
+		public ReflectionAction (T callingObject, string callingMethod, params object[] param) : base(param)
 		{
 			mCallingObject = callingObject;
 			mCallingMethodStr = callingMethod;

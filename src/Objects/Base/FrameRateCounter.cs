@@ -17,24 +17,19 @@ namespace ZenriTec.Objects.Base
         SpriteBatch mSpriteBatch;
         SpriteFont mSpriteFont;
 
-        readonly string mFpsString;
         readonly StringBuilder mFpsBuilder;
 
         TimeSpan mElapsedTime = TimeSpan.Zero;
         int mFrameRate = 0;
         int mFrameCounter = 0;
         
-        public FrameRateCounter(Game game)
+        public FrameRateCounter(Microsoft.Xna.Framework.Game game)
             : base(game)
         {
             mCm = new ContentManager(game.Services);
             // A capacity and maximum capacity of 8 hold "fps: " plus a count of up to three
             // digits.
             mFpsBuilder = new StringBuilder(8,8);
-            // Reads StringBuilder's internal string through reflection so that mFpsString reflects
-            // the builder's contents and drawing creates no new string each frame. This depends on
-            // the runtime's private field name.
-            mFpsString = (string)typeof(StringBuilder).GetField("m_StringValue", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(mFpsBuilder);
         }
 
         protected override void LoadContent()
@@ -73,7 +68,7 @@ namespace ZenriTec.Objects.Base
 
             mSpriteBatch.Begin();
 
-            mSpriteBatch.DrawString(mSpriteFont, mFpsString, new Vector2(32, 32), Color.White);
+            mSpriteBatch.DrawString(mSpriteFont, mFpsBuilder, new Vector2(32, 32), Color.White);
 
             mSpriteBatch.End();
         }

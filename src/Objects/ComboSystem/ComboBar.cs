@@ -11,7 +11,6 @@ using FlatRedBall.Graphics;
 using FlatRedBall.Instructions;
 using FlatRedBall.Graphics.Model;
 using FlatRedBall.Graphics.Animation;
-using SpecialEffects.Objects;
 using ZenriTec.Objects.Base;
 using ZenriTec.Objects.Font;
 using ZenriTec.Objects.Game;
@@ -147,19 +146,13 @@ namespace ZenriTec.Objects.ComboSystem
 			mTechLevelBuilder = new System.Text.StringBuilder(32, 32);
 			mMultiplierBuilder = new System.Text.StringBuilder(4, 4);
 
-			mCurrentTechLevelTxt.DisplayText = (string)mTechLevelBuilder.GetType().
-				GetField("m_StringValue", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).
-				GetValue(mTechLevelBuilder);
-			mInputComboSequence = (string)mSequenceBuilder.GetType().
-				GetField("m_StringValue", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).
-				GetValue(mSequenceBuilder);
+			mInputComboSequence = mSequenceBuilder.ToString();
 
-			mMultiplierTxt.DisplayText = (string)mMultiplierBuilder.GetType().
-				GetField("m_StringValue", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).
-				GetValue(mMultiplierBuilder);
+			mMultiplierTxt.DisplayText = mMultiplierBuilder.ToString();
 
 			mTechLevelBuilder.Append("Tech Level: ");
 			Base.StringBuilderExtensions.Concat(mTechLevelBuilder, mCurrentTechLevel);
+			mCurrentTechLevelTxt.DisplayText = mTechLevelBuilder.ToString();
 
 			SpriteManager.AddPositionedObject(this);
 			SpriteManager.AddSprite(mLastComboBox);
@@ -324,6 +317,7 @@ namespace ZenriTec.Objects.ComboSystem
 					button.AddToManagers();
 					mInputComboSpriteSequence.Add(button);
 					mSequenceBuilder.Append(c);
+					mInputComboSequence = mSequenceBuilder.ToString();
 				}
 			}
 		}
@@ -358,6 +352,7 @@ namespace ZenriTec.Objects.ComboSystem
 			}
 			mInputComboSpriteSequence.Clear();
 			mSequenceBuilder.Length = 0;
+			mInputComboSequence = mSequenceBuilder.ToString();
 
 		}
 
@@ -500,6 +495,7 @@ namespace ZenriTec.Objects.ComboSystem
 				Base.StringBuilderExtensions.Concat(mMultiplierBuilder, mStreakMultiplier);
 				mMultiplierBuilder.Append("x");
 			}
+			mMultiplierTxt.DisplayText = mMultiplierBuilder.ToString();
 			
 			if (mComboSounds && mComboSoundToPlay > -1)
 			{
@@ -520,6 +516,7 @@ namespace ZenriTec.Objects.ComboSystem
 				Base.StringBuilderExtensions.Concat(mTechLevelBuilder, mCurrentTechLevel);
 				if (mCurrentTechLevel == mMaxTechLevel)
 					mTechLevelBuilder.Append(" (max)");
+				mCurrentTechLevelTxt.DisplayText = mTechLevelBuilder.ToString();
 				if (mLevelUpFunc != null)
 					mLevelUpFunc.execute();
 			}
@@ -532,6 +529,7 @@ namespace ZenriTec.Objects.ComboSystem
 				mTechLevelBuilder.Length = 0;
 				mTechLevelBuilder.Append("Tech Level: ");
 				Base.StringBuilderExtensions.Concat(mTechLevelBuilder, mCurrentTechLevel);
+				mCurrentTechLevelTxt.DisplayText = mTechLevelBuilder.ToString();
 				if (mLevelDownFunc != null)
 					mLevelDownFunc.execute();
 			}

@@ -1,6 +1,6 @@
 namespace ZenriTec.Objects.Game {
-    using ZenriTec.Objects.Base;
-    using ZenriTec.Objects.Font;
+    using global::ZenriTec.Objects.Base;
+    using global::ZenriTec.Objects.Font;
     using FlatRedBall;
     using FlatRedBall.Graphics;
     using Microsoft.Xna.Framework;
@@ -101,15 +101,13 @@ namespace ZenriTec.Objects.Game {
             mCurrentPointBuilder.Concat(mCurrent);
             mCurrentPointBuilder.Append("/");
             mCurrentPointBuilder.Concat(mMax);
-            // Reads StringBuilder's private m_StringValue field by reflection instead of calling
-            // ToString.
-            mCurrentPoints.DisplayText = (string)mCurrentPointBuilder.GetType().GetField("m_StringValue", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(mCurrentPointBuilder);
+            mCurrentPoints.DisplayText = mCurrentPointBuilder.ToString();
 
             mCurrentPercentageBuilder.Length = 0;
             // The percentage is truncated, not rounded, so 2 of 3 shows 66.
             mCurrentPercentageBuilder.Concat((int)((float)mCurrent / (float)mMax * 100f));
             mCurrentPercentageBuilder.Append(" %");
-            mPercentage.DisplayText = (string)mCurrentPercentageBuilder.GetType().GetField("m_StringValue", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(mCurrentPercentageBuilder);
+            mPercentage.DisplayText = mCurrentPercentageBuilder.ToString();
 
             TextManager.AddText(mCurrentPoints);
             mCurrentPoints.AttachTo(this, true);
@@ -134,10 +132,12 @@ namespace ZenriTec.Objects.Game {
             mCurrentPointBuilder.Concat(mCurrent);
             mCurrentPointBuilder.Append("/");
             mCurrentPointBuilder.Concat(mMax);
+            mCurrentPoints.DisplayText = mCurrentPointBuilder.ToString();
 
             mCurrentPercentageBuilder.Length = 0;
             mCurrentPercentageBuilder.Concat((int)((float)mCurrent / (float)mMax * 100f));
             mCurrentPercentageBuilder.Append(" %");
+            mPercentage.DisplayText = mCurrentPercentageBuilder.ToString();
 
             mCurrentPoints.SetPixelPerfectScale(SpriteManager.Camera);
             mPercentage.SetPixelPerfectScale(SpriteManager.Camera);

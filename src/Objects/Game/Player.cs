@@ -21,7 +21,6 @@ using FlatRedBall.F2DAndCollision;
 
 using ZenriTec.Objects.ComboSystem;
 using ZenriTec.Objects.Game.Schmoks;
-using ZenriTec.Objects.Game.Planets;
 using ZenriTec.Objects.Game.Satellites;
 using ZenriTec.Objects.Game.AI;
 using ZenriTec.Rumble;

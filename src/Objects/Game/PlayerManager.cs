@@ -114,7 +114,7 @@ namespace ZenriTec.Objects.Game
 				p.Destroy();
 			}
 
-			if (mPlayers[1] != null && mPlayers[1].Type != PlayerType.HUMAN)
+			if (mPlayers[1] != null && mPlayers[1].Type != PlayerType.Human)
 				mPlayers[1] = null;
 		}
 

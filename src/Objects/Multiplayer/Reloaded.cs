@@ -10,7 +10,6 @@ using ZenriTec.Objects.Game.Missiles;
 using ZenriTec.Objects.Game.Schmoks;
 using Microsoft.Xna.Framework;
 using ZenriTec.Objects.Game.Shields;
-using ZenriTec.Objects.Game.RocketStyles;
 
 
 namespace ZenriTec.Objects.Multiplayer

@@ -9,7 +9,6 @@ using ZenriTec.Objects.Base;
 using ZenriTec.Objects.Game.Missiles;
 using ZenriTec.Objects.Game.Schmoks;
 using Microsoft.Xna.Framework;
-using ZenriTec.Objects.Game.RocketStyles;
 
 
 namespace ZenriTec.Objects.Multiplayer

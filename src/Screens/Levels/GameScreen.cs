@@ -17,7 +17,6 @@ using ZenriTec.Objects.Game.Missiles;
 using ZenriTec.Objects.Game.Schmoks;
 using ZenriTec.Objects.Game.Satellites;
 using ZenriTec.Objects.Game.Shields;
-using ZenriTec.Objects.Menu;
 using ZenriTec.ParticleEngine;
 using ZenriTec.Screens;
 using ZenriTec.Screens.Base;
@@ -40,6 +39,7 @@ using Matrix = Microsoft.Xna.Framework.Matrix;
 using MathHelper = Microsoft.Xna.Framework.MathHelper;
 using PlayerIndex = Microsoft.Xna.Framework.PlayerIndex;
 using Texture2D = Microsoft.Xna.Framework.Graphics.Texture2D;
+using Barrier = ZenriTec.Objects.Game.Barrier;
 using ZenriTec.Storage;
 using Microsoft.Xna.Framework.GamerServices;
 
@@ -47,20 +47,6 @@ using Microsoft.Xna.Framework.GamerServices;
 
 namespace ZenriTec.Screens.Levels
 {
-    #region LevelState enum
-
-    public enum LevelState
-    {
-        PreHint,
-        Intro,
-        Running,
-        Outro,
-        LoadingAnimation,
-        Exit
-    };
-
-    #endregion
-
     public class GameScreen : Screen
     {
         #region Member variables
@@ -356,16 +342,10 @@ namespace ZenriTec.Screens.Levels
 
             #region Text
 
-            // Capacity and maximum capacity are both 16 so the builder never reallocates its
-            // buffer, which would detach it from the string handed to the timer text; "mm:ss"
-            // needs only 5 characters.
+            // Capacity and maximum capacity are both 16; "mm:ss" needs only 5 characters.
             mTimerBuilder = new StringBuilder(16, 16);
-            // The timer text is bound to the builder's internal string field read through
-            // reflection, so later in-place edits to the builder show on screen without allocating
-            // a new string each second; this only holds while the builder never grows beyond its
-            // fixed 16-character capacity.
-            mTimerText.DisplayText = (string)mTimerBuilder.GetType().GetField("m_StringValue", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(mTimerBuilder);
             mTimerBuilder.Append("00:00");
+            mTimerText.DisplayText = mTimerBuilder.ToString();
             TextManager.AddText(mTimerText, Layers[2]);
             TextManager.AddText(MainNoticeText, Layers[2]);
 
@@ -577,13 +557,11 @@ namespace ZenriTec.Screens.Levels
                             {
                                 mLastTimerUpdate = mPlayTime;
                                 mTimerTimeSpan = TimeSpan.FromSeconds(mPlayTime);
-                                // Clearing by length keeps the existing buffer, which the timer
-                                // text still references.
                                 mTimerBuilder.Length = 0;
-                                // Formats into the same buffer the timer text displays; minutes
-                                // wrap at 60 because TimeSpan.Minutes excludes hours, so 3725
-                                // seconds shows as "02:05".
+                                // Minutes wrap at 60 because TimeSpan.Minutes excludes hours, so
+                                // 3725 seconds shows as "02:05".
                                 mTimerBuilder.ConcatFormat("{0:00}:{1:00}", mTimerTimeSpan.Minutes, mTimerTimeSpan.Seconds);
+                                mTimerText.DisplayText = mTimerBuilder.ToString();
                                 mTimerText.SetPixelPerfectScale(SpriteManager.Camera);
                             }
                         }
@@ -769,7 +747,7 @@ namespace ZenriTec.Screens.Levels
                     //when not checking pause from m preHint screen, allow returning to mainMenu from movesWindow/pauseCreen
                     foreach (Player player in PlayerManager.Instance.Players)
                     {
-                        if (player.Type == Player.player_type.local_player &&
+                        if (player.Type == PlayerType.Human &&
                             player.Controller.IsConnected &&
                             player.Controller.ButtonPushed(Xbox360GamePad.Button.Back))
                         {
@@ -782,7 +760,7 @@ namespace ZenriTec.Screens.Levels
 
                 foreach (Player player in PlayerManager.Instance.Players)
                 {
-                    if (player.Type == Player.player_type.local_player &&
+                    if (player.Type == PlayerType.Human &&
                         player.Controller.IsConnected &&
                         player.Controller.ButtonPushed(Xbox360GamePad.Button.A))
                     {
@@ -796,11 +774,11 @@ namespace ZenriTec.Screens.Levels
             }
             foreach (Player player in PlayerManager.Instance.Players)
             {
-                if (player.Type == Player.player_type.local_player &&
+                if (player.Type == PlayerType.Human &&
                     player.Controller.IsConnected &&
                     (player.Controller.ButtonPushed(Xbox360GamePad.Button.Start) ||
                     (player.Controller.ButtonPushed(Xbox360GamePad.Button.RightShoulder) && !mPauseBoxSprite.Visible && !msgPause)) ||
-                    (player.Type == Player.player_type.local_player && (player.Controller.WasDisconnectedThisFrame || player.Controller.WasConnectedThisFrame)))
+                    (player.Type == PlayerType.Human && (player.Controller.WasDisconnectedThisFrame || player.Controller.WasConnectedThisFrame)))
                 {
                     SoundManager.Instance.PlaySoundFx("beep3", true);
                     PauseGame(player.Controller.ButtonPushed(Xbox360GamePad.Button.RightShoulder)?PauseType.MovesWindow:PauseType.Neutral);

@@ -2,7 +2,6 @@ using ZenriTec.Objects.Base;
 using ZenriTec.Objects.ComboSystem;
 using ZenriTec.Objects.Game;
 using ZenriTec.Objects.Game.AI;
-using ZenriTec.Objects.Game.Powerups;
 using ZenriTec.Objects.Game.Schmoks;
 using FlatRedBall;
 using FlatRedBall.Graphics;
@@ -14,7 +13,7 @@ namespace ZenriTec.Screens.Levels
     /// The introductory level: the player on the red moon faces a weak AI on the p1 planet with
     /// only one combo.
     /// </summary>
-    public class Level0Screen : Screens.GameScreen
+    public class Level0Screen : GameScreen
     {
         public Level0Screen()
             : base("fail", "Level0")
@@ -51,7 +50,7 @@ namespace ZenriTec.Screens.Levels
 
             // The only combo is "AA" on DPad right, firing a mini rocket between the two
             // homeworlds.
-            mPlayerCB.Manager.addCombo(DPadDirection.Right, new Combo("Mini Rocket", "AA", 200, 50, ComboType.Attack, 1d, new ReflectionAction<Screens.GameScreen>(this, "ShootMissile", mRedMoon, mPlayerWorld, Objects.Game.Missiles.MissileType.MiniRocket)));
+            mPlayerCB.Manager.addCombo(DPadDirection.Right, new Combo("Mini Rocket", "AA", 200, 50, ComboType.Attack, 1d, new ReflectionAction<GameScreen>(this, "ShootMissile", mRedMoon, mPlayerWorld, Objects.Game.Missiles.MissileType.MiniRocket)));
 
 
             PowerButton mPlayerComboControl = new PowerButton(ContentManagerName, true, true)

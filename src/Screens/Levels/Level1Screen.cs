@@ -88,7 +88,7 @@ namespace ZenriTec.Screens.Levels {
 
             // The opponent has queue bombs, interceptors and fleet shields turned off, which keeps
             // it limited to basic attacks for this first level.
-            Player player2 = new Player(PlayerType.AI, null) { HomePlanet = blueMoon, AIBehaviour = new ZenriTec.Objects.Game.AI.SimpleAI(true, 35, false, 0, false, 0, false, ZenriTec.Objects.Game.AI.ShipStrategy.Simple) { UseQBombs = false, UseInterceptors = false, UseFleetShields = false }, FleetBaseSpeed = 1.2f };
+            Player player2 = new Player(PlayerType.AI, null) { HomePlanet = blueMoon, AIBehaviour = new global::ZenriTec.Objects.Game.AI.SimpleAI(true, 35, false, 0, false, 0, false, global::ZenriTec.Objects.Game.AI.ShipStrategy.Simple) { UseQBombs = false, UseInterceptors = false, UseFleetShields = false }, FleetBaseSpeed = 1.2f };
             blueMoon.Owner = player2;
             PlayerManager.Instance.addPlayer(player2, 1);
 
@@ -125,7 +125,7 @@ namespace ZenriTec.Screens.Levels {
 
         public override void Activity(bool firstTimeCalled) {
             // Triggered every frame so the star effect keeps emitting at the origin.
-            ZenriTec.ParticleEngine.ParticleManager.Instance.TriggerEffect("blinkyStars", new Vector3(0, 0, 0));
+            global::ZenriTec.ParticleEngine.ParticleManager.Instance.TriggerEffect("blinkyStars", new Vector3(0, 0, 0));
             base.Activity(firstTimeCalled);
         }
 

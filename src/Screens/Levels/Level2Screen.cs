@@ -12,7 +12,6 @@ using System.Xml.Serialization;
 using ZenriTec.Objects.Game;
 using ZenriTec.Objects.Base;
 using ZenriTec.Objects.ComboSystem;
-using ZenriTec.Objects.Menus;
 using ZenriTec.Objects.Game.Missiles;
 using ZenriTec.Objects.Game.AI;
 using FlatRedBall.Math.Geometry;

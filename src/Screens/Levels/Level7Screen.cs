@@ -16,9 +16,9 @@ using ZenriTec.Objects.Base;
 
 using ZenriTec.Objects.Game;
 using ZenriTec.Objects.Game.Missiles;
+using ZenriTec.Objects.Game.Shields;
 
 using FlatRedBall.Graphics;
-using ZenriTec.Objects.Official;
 using EasyStorage;
 using Xna = Microsoft.Xna.Framework;
 using ZenriTec.Objects.Game.AI;

@@ -18,7 +18,6 @@ using ZenriTec.Objects.Game.Missiles;
 using ZenriTec.Objects.Game.Schmoks;
 using ZenriTec.Objects.Game.Shields;
 using ZenriTec.Objects.Game.Satellites;
-using ZenriTec.Objects.Game.Menus;
 using ZenriTec.Objects.Game.AI;
 using ZenriTec.Objects.ComboSystem;
 

@@ -20,7 +20,6 @@ using ZenriTec.Screens.Base;
 using ZenriTec.Screens.Windows;
 using ZenriTec.Sounds;
 using ZenriTec.SunBurn;
-using ZenriTec.Util;
 using FlatRedBall;
 using FlatRedBall.Graphics;
 using FlatRedBall.Graphics.Animation;
@@ -296,17 +295,7 @@ namespace ZenriTec.Screens.Multiplayer
 
             // Timer
             mTimerBuilder = new StringBuilder(8, 8);
-
-            // The timer text is bound to the StringBuilder's internal character buffer, read
-            // through reflection, instead of to a copy. Later edits to mTimerBuilder then show up
-            // on screen without allocating a new string each second. This depends on the builder
-            // keeping a single buffer, which is why its capacity and maximum are both fixed at 8
-            // characters.
-            mTimerText.DisplayText = (string)mTimerBuilder.GetType().GetField(
-                "m_StringValue",
-                System.Reflection.BindingFlags.NonPublic |
-                System.Reflection.BindingFlags.Instance).GetValue(
-                mTimerBuilder);
+            mTimerText.DisplayText = mTimerBuilder.ToString();
 
             TextManager.AddText(mTimerText, Layers[2]);
             TextManager.AddText(mMainNoticeText , Layers[2]);
@@ -333,9 +322,9 @@ namespace ZenriTec.Screens.Multiplayer
             {
                 mLoadState = this.AsyncLoadingState;
             }
-            // In this screen, the Loading state is the normal running state. Done only occurs
-            // after StartAsyncLoad has been called for the next screen.
-            if (mLoadState == AsyncLoadingState.Loading)
+            // Gameplay runs only while no asynchronous load is under way (NotStarted). Done only
+            // occurs after StartAsyncLoad has been called for the next screen.
+            if (mLoadState == AsyncLoadingState.NotStarted)
             {
                 switch (mLevelState)
                 {
@@ -486,17 +475,15 @@ namespace ZenriTec.Screens.Multiplayer
                                 mLastTimerUpdate = mPlayTime;
 
                                 mTimerTimeSpan = TimeSpan.FromSeconds(mPlayTime);
-                                // Setting Length to 0 reuses the existing buffer, so the displayed
-                                // text stays bound to it.
                                 mTimerBuilder.Length = 0;
 
-                                // ConcatFormat writes into the same buffer that mTimerText
-                                // displays. The text must stay within the 8-character cap, and
-                                // "mm:ss" takes 5. Minutes wrap after 59, so 3725 seconds shows as
+                                // The text must stay within the 8-character cap, and "mm:ss"
+                                // takes 5. Minutes wrap after 59, so 3725 seconds shows as
                                 // "02:05".
                                 mTimerBuilder.ConcatFormat("{0:00}:{1:00}",
                                                            mTimerTimeSpan.Minutes,
                                                            mTimerTimeSpan.Seconds);
+                                mTimerText.DisplayText = mTimerBuilder.ToString();
                                 mTimerText.SetPixelPerfectScale(
                                     SpriteManager.Camera);
                             }
@@ -674,7 +661,7 @@ namespace ZenriTec.Screens.Multiplayer
                     // Now let's exit
                     foreach (Player player in PlayerManager.Instance.Players)
                     {
-                        if (player.Type == PlayerBaseType.Player)
+                        if (player.Type == PlayerType.Human)
                         {
                             if (player.Controller.IsConnected)
                             {
@@ -690,7 +677,7 @@ namespace ZenriTec.Screens.Multiplayer
                 // And now let's resume playing
                 foreach (Player player in PlayerManager.Instance.Players)
                 {
-                    if (player.Type == PlayerBaseType.Player)
+                    if (player.Type == PlayerType.Human)
                     {
                         if (player.Controller.IsConnected)
                         {
@@ -707,7 +694,7 @@ namespace ZenriTec.Screens.Multiplayer
             // Now check for pausing
             foreach (Player player in PlayerManager.Instance.Players)
             {
-                if (player.Type == PlayerBaseType.Player)
+                if (player.Type == PlayerType.Human)
                 {
                     // Any controller that connects or disconnects also toggles the pause. This
                     // means a dropped pad pauses the match, but it can also unpause an already

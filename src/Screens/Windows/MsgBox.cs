@@ -9,7 +9,6 @@ using FlatRedBall.Math.Splines;
 using ZenriTec.ParticleEngine;
 using FlatRedBall.Math.Geometry;
 using ZenriTec.Objects.Font;
-using ZenriTec.Screens.Menu;
 using FlatRedBall.Math;
 using ZenriTec.Sounds;
 

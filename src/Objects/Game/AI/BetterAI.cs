@@ -1,7 +1,4 @@
 using ZenriTec.Objects.Base;
-using ZenriTec.Objects.Entities.Satelite;
-using ZenriTec.Objects.Entities.Ships;
-using ZenriTec.Objects.Game.World;
 using FlatRedBall;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;

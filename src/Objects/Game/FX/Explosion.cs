@@ -1,5 +1,5 @@
 namespace ZenriTec.Objects.Game.FX {
-    using ZenriTec.Objects.Base;
+    using global::ZenriTec.Objects.Base;
     using FlatRedBall;
     using FlatRedBall.Graphics;
     using FlatRedBall.Graphics.Animation;

@@ -14,15 +14,14 @@ namespace ZenriTec.Objects.Game.Fleets
     using Microsoft.Xna.Framework.Graphics;
     using Microsoft.Xna.Framework.Input;
 
-    using ZenriTec.Objects.Game;
-    using ZenriTec.Objects.Font;
-    using ZenriTec.Objects.Game.Satellites;
-    using ZenriTec.Objects.Game.FX;
-    using ZenriTec.Objects.Base;
-    using ZenriTec.ParticleEngine;
-    using ZenriTec.Sounds;
-    using ZenriTec.Screens;
-    using ZenriTec.Screens.GameScreens;
+    using global::ZenriTec.Objects.Game;
+    using global::ZenriTec.Objects.Font;
+    using global::ZenriTec.Objects.Game.Satellites;
+    using global::ZenriTec.Objects.Game.FX;
+    using global::ZenriTec.Objects.Base;
+    using global::ZenriTec.ParticleEngine;
+    using global::ZenriTec.Sounds;
+    using global::ZenriTec.Screens;
     
     #endregion
 

@@ -1,4 +1,3 @@
-using ZenriTec.Entities.Game.Homeworlds;
 using ZenriTec.Objects.Game.FX;
 using FlatRedBall;
 using FlatRedBall.Graphics;

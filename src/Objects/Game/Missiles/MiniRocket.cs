@@ -1,6 +1,6 @@
 namespace ZenriTec.Objects.Game.Missiles {
-    using ZenriTec.Objects.Game.FX;
-    using ZenriTec.ParticleEngine;
+    using global::ZenriTec.Objects.Game.FX;
+    using global::ZenriTec.ParticleEngine;
     using FlatRedBall;
     using FlatRedBall.Graphics;
     using Microsoft.Xna.Framework;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ZenriTec.Objects.Base;
 using ZenriTec.Objects.Game.FX;
-using ZenriTec.Objects.Game.Asteroids;
 using ZenriTec.Objects.Game.Shields;
 using ZenriTec.Rumble;
 using ZenriTec.Screens.Base;

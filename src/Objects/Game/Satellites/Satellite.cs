@@ -217,7 +217,7 @@ namespace ZenriTec.Objects.Game.Satellites
         {
             switch (mType)
             {
-                case SatelliteType.Ships:
+                case SatelliteType.Ship:
                     // A zero mLastShipUpdate means growth has not run yet, so the first growth
                     // happens at once. After that, growth requires strictly more than
                     // mShipGrowRate seconds between steps. The check against the cap comes before

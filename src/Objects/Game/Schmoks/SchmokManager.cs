@@ -1,7 +1,7 @@
 namespace ZenriTec.Objects.Game.Schmoks {
-    using ZenriTec.Objects.Base;
-    using ZenriTec.Objects.ComboSystem;
-    using ZenriTec.Objects.Game.FX;
+    using global::ZenriTec.Objects.Base;
+    using global::ZenriTec.Objects.ComboSystem;
+    using global::ZenriTec.Objects.Game.FX;
     using FlatRedBall;
     using System.Collections.Generic;
     /// <summary>
