@@ -10,6 +10,8 @@ using Microsoft.Xna.Framework.Input;
 using Xunit;
 using ZenriTec.Screens;
 using ZenriTec.Screens.Base;
+using ZenriTec.Screens.Levels;
+using ZenriTec.Screens.Multiplayer;
 using Game = ZenriTec.ZenriTec;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -84,6 +86,10 @@ namespace GameTests
 
         static void Tick(double step)
         {
+            // A screen loads the next one on another thread in real time; frames wait for it as a
+            // running game's frames would.
+            if (Current != null && Current.AsyncLoadingState == AsyncLoadingState.LoadingScreen) Thread.Sleep(20);
+
             TimeSpan elapsed = TimeSpan.FromSeconds(step);
             sTotal += elapsed;
             GameTime time = new GameTime(sTotal, elapsed);
@@ -113,15 +119,51 @@ namespace GameTests
                 Assert.True(RunUntil(() => Current is MainMenuScreen, 5), "no main menu");
                 StartChain.Add(typeof(MainMenuScreen));
             }
+            // Returns from wherever the last test left the game, the way a player would.
+            Microsoft.Xna.Framework.GamerServices.Guide.IsTrialMode = true;
+            Hold(0);
+            for (int pad = 1; pad < 4; pad++) Pad(pad).SimulatedState = null;
+            for (int tries = 0; tries < 6 && !(Current is MainMenuScreen); tries++)
+            {
+                Screen from = Current;
+                if (from is GameScreen level)
+                {
+                    LevelState state = Field<LevelState>(level, "mLevelState");
+                    if (state == LevelState.PreHint || state == LevelState.Exit) Press(Buttons.A);
+                    else
+                    {
+                        if (!Field<bool>(level, "mPaused")) Press(Buttons.Start);
+                        Press(Buttons.Back);
+                    }
+                }
+                else if (from is MpGameScreen)
+                {
+                    if (!Field<bool>(from, "mPaused")) Press(Buttons.Start);
+                    Press(Buttons.Back);
+                }
+                else Press(Buttons.B);
+                RunUntil(() => Current != from, 10);
+            }
             MainMenuScreen menu = Assert.IsType<MainMenuScreen>(Current);
+            for (int tries = 0; tries < 4 && menu.MainInputState != MainMenuScreen.InputState.Main; tries++) Press(Buttons.B);
+            Run(0.6);
             if (ZenriTec.Objects.Game.PlayerManager.Instance.Players[0] == null)
             {
                 Press(Buttons.Start);
                 Press(Buttons.Start);
                 Run(0.6);
             }
+            if (!menu.MenuState)
+            {
+                Press(Buttons.LeftShoulder);
+                Run(0.6);
+            }
             return menu;
         }
+
+        /// <summary>Reads a private field of the game's own code.</summary>
+        public static T Field<T>(object owner, string name) =>
+            (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.FlattenHierarchy).GetValue(owner);
 
         public static Xbox360GamePad Pad(int index) => InputManager.Xbox360GamePads[index];
 

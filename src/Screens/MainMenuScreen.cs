@@ -742,6 +742,10 @@ namespace ZenriTec.Screens
 				// to Extras.
 				mMainInputState = InputState.Extras;
 				SoundManager.Instance.PlaySoundFx("beep3", true);
+				if (!MenuState)
+				{
+					mPowerButton.Toggle();
+				}
 				// The box is hidden and the state is restored before saving, so the screen is
 				// consistent when ResetSpProgress runs.
 				ResetSpProgress();

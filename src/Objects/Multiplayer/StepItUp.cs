@@ -225,17 +225,6 @@ namespace ZenriTec.Objects.Multiplayer
                     5,
                     new ReflectionAction<MpGameScreen>(mGs, "BuildShips", new object[] { p2.HomePlanet, 10 })));
 
-                // Player 2 already gets Quantum Bomb at start, on the same Left direction as Mini
-                // Rocket, while player 1 only gets it at tech level 3.
-                comboBar2.Manager.addCombo(DPadDirection.Left, new Combo(
-                    "Quantum Bomb",
-                    "AAXY",
-                    400,
-                    200,
-                    ComboType.Attack,
-                    5,
-                    new ReflectionAction<MpGameScreen>(mGs, "ShootMissile", new object[] { p2.HomePlanet, p1.HomePlanet, MissileType.QuantumBomb })));
-
                 PowerButton comboActivationControl2 = new PowerButton(mGs.ContentManagerName, true, true)
                 {
                     X = 22,

@@ -781,7 +781,7 @@ namespace ZenriTec.Screens.Levels
                     (player.Type == PlayerType.Human && (player.Controller.WasDisconnectedThisFrame || player.Controller.WasConnectedThisFrame)))
                 {
                     SoundManager.Instance.PlaySoundFx("beep3", true);
-                    PauseGame(player.Controller.ButtonPushed(Xbox360GamePad.Button.RightShoulder)?PauseType.MovesWindow:PauseType.Neutral);
+                    PauseGame(player.Controller.ButtonPushed(Xbox360GamePad.Button.RightShoulder)?PauseType.MovesWindow:PauseType.PauseBox);
 
                     return;
                 }

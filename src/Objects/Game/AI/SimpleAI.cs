@@ -107,6 +107,7 @@ namespace ZenriTec.Objects.Game.AI
             mLastFleetShieldTime += diff;
 			mMissileShieldWentDown += diff;
             mLastFleetSent += diff;
+            mLastShipAction += diff;
 		}
 
 		public void Notify(AIMessage msg)
