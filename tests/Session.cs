@@ -99,6 +99,7 @@ namespace GameTests
 
         /// <summary>Screen types seen while the game started, in order.</summary>
         public static readonly System.Collections.Generic.List<Type> StartChain = new System.Collections.Generic.List<Type>();
+        public static bool IntroShownFor14Seconds, SignInWaited;
 
         /// <summary>
         /// Starts the game through its splash chain, skipping each splash with a button, then signs
@@ -109,15 +110,20 @@ namespace GameTests
             if (StartChain.Count == 0)
             {
                 Hold(0);
-                foreach (Type splash in new[] { typeof(SplashScreen), Type.GetType("ZenriTec.Screens.FrbSplashScreen, ZenriTec") })
-                {
-                    Assert.True(RunUntil(() => Current != null && Current.GetType() == splash, 5), "no " + splash.Name);
-                    StartChain.Add(splash);
-                    Run(0.5);
-                    Press(Buttons.A);
-                }
-                Assert.True(RunUntil(() => Current is MainMenuScreen, 5), "no main menu");
+                Assert.True(RunUntil(() => Current is SplashScreen, 5), "no intro");
+                StartChain.Add(typeof(SplashScreen));
+                // The intro ends by itself after 15 seconds; the logo splash is skipped with a button.
+                Run(14);
+                IntroShownFor14Seconds = Current is SplashScreen;
+                Assert.True(RunUntil(() => !(Current is SplashScreen), 2), "the intro did not end");
+                StartChain.Add(Current.GetType());
+                Run(0.5);
+                Press(Buttons.A);
+                Assert.True(RunUntil(() => Current is MainMenuScreen, 3), "no main menu");
                 StartChain.Add(typeof(MainMenuScreen));
+                Press(Buttons.Start);
+                SignInWaited = Microsoft.Xna.Framework.GamerServices.Gamer.SignedInGamers[PlayerIndex.One] != null &&
+                    ZenriTec.Objects.Game.PlayerManager.Instance.Players[0] == null;
             }
             // Returns from wherever the last test left the game, the way a player would.
             Microsoft.Xna.Framework.GamerServices.Guide.IsTrialMode = true;
@@ -149,7 +155,6 @@ namespace GameTests
             Run(0.6);
             if (ZenriTec.Objects.Game.PlayerManager.Instance.Players[0] == null)
             {
-                Press(Buttons.Start);
                 Press(Buttons.Start);
                 Run(0.6);
             }

@@ -1,4 +1,5 @@
 using Xunit;
+using ZenriTec.Objects.Base;
 using ZenriTec.Objects.Game;
 using ZenriTec.Screens;
 
@@ -7,16 +8,36 @@ namespace GameTests
     public class StartTests
     {
         [Fact]
-        public void SplashChainSkipsToMainMenuWherePadOneIsClaimed()
+        public void SplashChainReachesMainMenuWherePadOneSignsInThenClaims()
         {
             MainMenuScreen menu = Session.MainMenu();
 
             Assert.Equal(new[] { "SplashScreen", "FrbSplashScreen", "MainMenuScreen" }, Session.StartChain.ConvertAll(t => t.Name));
-            Assert.Equal(MainMenuScreen.ScreenState.Running, GetState(menu));
-            Assert.NotNull(PlayerManager.Instance.Players[0]);
+            Assert.True(Session.IntroShownFor14Seconds);
+            Assert.True(Session.SignInWaited);
+            Assert.Equal(MainMenuScreen.ScreenState.Running, Session.Field<MainMenuScreen.ScreenState>(menu, "mScreenState"));
+            Assert.Equal(0, PlayerManager.Instance.Players[0].Index);
         }
 
-        static MainMenuScreen.ScreenState GetState(MainMenuScreen menu) =>
-            (MainMenuScreen.ScreenState)typeof(MainMenuScreen).GetField("mScreenState", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(menu);
+        class Pooled : IPoolable
+        {
+            public int Index { get; set; }
+            public bool Used { get; set; }
+        }
+
+        [Fact]
+        public void PoolListHandsOutEachItemOnceUntilMadeUnused()
+        {
+            var pool = new PoolList<Pooled>();
+            Pooled first = new Pooled(), second = new Pooled();
+            pool.AddToPool(first);
+            pool.AddToPool(second);
+
+            Assert.Same(first, pool.GetNextAvailable());
+            Assert.Same(second, pool.GetNextAvailable());
+            Assert.Null(pool.GetNextAvailable());
+            pool.MakeUnused(first);
+            Assert.Same(first, pool.GetNextAvailable());
+        }
     }
 }
