@@ -167,8 +167,12 @@ namespace GameTests
         }
 
         /// <summary>Reads a private field of the game's own code.</summary>
-        public static T Field<T>(object owner, string name) =>
-            (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.FlattenHierarchy).GetValue(owner);
+        public static T Field<T>(object owner, string name)
+        {
+            Type type = owner.GetType();
+            while (type.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance) == null) type = type.BaseType;
+            return (T)type.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(owner);
+        }
 
         public static Xbox360GamePad Pad(int index) => InputManager.Xbox360GamePads[index];
 

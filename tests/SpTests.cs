@@ -103,7 +103,7 @@ namespace GameTests
             Assert.Equal(LevelState.Intro, State(level));
             Assert.True(RunUntil(() => State(level) == LevelState.Running, 0.4), "countdown did not end after 6 s");
             Run(65.5, 0.05);
-            Assert.Matches("^01:0[45]$", Private<Text>(level, "mTimerText").DisplayText);
+            Assert.Matches("^01:0[45]$", Field<Text>(level, "mTimerText").DisplayText);
 
             // With hints off the countdown starts at once.
             MainMenu();
@@ -386,15 +386,5 @@ namespace GameTests
         /// <summary>The visible lines of the map's info box.</summary>
         static string Info(object box) => string.Join("|", new[] { "mLevelName", "mLevelState", "mTopTime", "mTopPlayer" }
             .Select(n => Field<Text>(box, n)).Where(t => t.Visible).Select(t => t.DisplayText));
-
-        /// <summary>A private field of a base class (Session.Field sees only the type's own and inherited non-private ones).</summary>
-        static T Private<T>(object owner, string name)
-        {
-            for (Type t = owner.GetType(); ; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
-                if (f != null) return (T)f.GetValue(owner);
-            }
-        }
     }
 }
