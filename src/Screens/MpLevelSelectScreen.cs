@@ -555,9 +555,8 @@ namespace ZenriTec.Screens
         public override void Destroy()
         {
             SpriteManager.RemoveSprite(mPlayer1Thumb);
-            // mPlayer2Thumb is null when no second player ever joined.
-            if (mPlayer2Thumb != null)
-                SpriteManager.RemoveSprite(mPlayer2Thumb);
+            // mPlayer2Thumb may be null when no second player ever joined.
+            SpriteManager.RemoveSprite(mPlayer2Thumb);
             SpriteManager.RemoveSprite(mBlackBgOverlay);
             SpriteManager.RemoveSprite(mLoadingBoxSprite);
             SpriteManager.RemoveSprite(mLeftArrow);

@@ -294,6 +294,8 @@ namespace FlatRedBall
 
         internal static void Remove(PositionedObject po)
         {
+            // The game removes sprites it may never have made (MpLevelSelectScreen.Destroy).
+            if (po == null) return;
             Managed.Remove(po);
             po.mLayer?.mObjects.Remove(po);
             po.mLayer = null;
