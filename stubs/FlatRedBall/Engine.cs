@@ -271,7 +271,7 @@ namespace FlatRedBall
             return s;
         }
 
-        public static void RemoveSprite(Sprite sprite) { if (sprite != null) Remove(sprite); }
+        public static void RemoveSprite(Sprite sprite) => Remove(sprite);
         public static void AddToLayer(Sprite sprite, Layer layer) => layer.Add(sprite);
         public static void AddPositionedObject(PositionedObject po) => Add(po);
         public static void RemovePositionedObject(PositionedObject po) => Remove(po);
