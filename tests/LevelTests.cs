@@ -28,27 +28,8 @@ namespace GameTests
         static List<Missile> Missiles => MissileManager.Instance.ActiveMissiles;
 
         /// <summary>From the main menu through the map into level n, past the hint and the countdown.</summary>
-        static GameScreen EnterLevel(int n)
-        {
-            MainMenu();
-            P1.SpProgress = n;
-            if (n >= 2) Microsoft.Xna.Framework.GamerServices.Guide.IsTrialMode = false;
-            Press(Buttons.LeftShoulder);
-            Run(0.6);
-            Combo("AA");
-            Assert.True(RunUntil(() => Current is SpLevelSelectScreen, 10), "no map");
-            Run(0.5);
-            for (int i = 0; i < n; i++) Press(Buttons.DPadRight);
-            Press(Buttons.A);
-            Assert.True(RunUntil(() => Current is GameScreen, 10), "no level " + n);
-            GameScreen level = (GameScreen)Current;
-            Assert.True(RunUntil(() => Field<bool>(level, "mPaused"), 10), "no hint");
-            Press(Buttons.A);
-            Assert.True(RunUntil(() => State(level) == LevelState.Running, 10), "not running");
-            return level;
-        }
-
-        static LevelState State(GameScreen level) => Field<LevelState>(level, "mLevelState");
+        static GameScreen EnterLevel(int n) =>
+            Enter(ToMap(n, () => Microsoft.Xna.Framework.GamerServices.Guide.IsTrialMode = n < 2), n);
 
         /// <summary>Stops the AI acting, so only what the test does happens.</summary>
         static void QuietAi()
@@ -70,7 +51,7 @@ namespace GameTests
             Do(() => MissileManager.Instance.addMissile(MissileFactory.Instance.requestMissile(type, from, to)));
 
         static int SavedMask() =>
-            int.Parse(XDocument.Load(Path.Combine(SaveDir, "ZenriTec", "sp.dat")).Descendants("AwardmentMask").Single().Value);
+            int.Parse(XDocument.Load(SaveFile("sp.dat")).Descendants("AwardmentMask").Single().Value);
 
         static void AssertUnlockedAndSaved(AwardmentId id)
         {

@@ -26,7 +26,6 @@ namespace GameTests
     public class MenuTests
     {
         static Player P1 => PlayerManager.Instance.Players[0];
-        static string SaveFile(string name) => Path.Combine(SaveDir, "ZenriTec", name);
         static readonly FieldInfo sShouldExit = typeof(Microsoft.Xna.Framework.Game).GetField("_shouldExit", BindingFlags.NonPublic | BindingFlags.Instance);
 
         /// <summary>Moves a window's selection (mSelection) down to the entry.</summary>

@@ -166,6 +166,37 @@ namespace GameTests
             return menu;
         }
 
+        /// <summary>A save file the game wrote in this test run.</summary>
+        public static string SaveFile(string name) => Path.Combine(SaveDir, "ZenriTec", name);
+
+        /// <summary>From the main menu (menu window hidden with LB, combo AA) to the map.</summary>
+        public static SpLevelSelectScreen ToMap(int progress, Action setup = null)
+        {
+            MainMenu();
+            ZenriTec.Objects.Game.PlayerManager.Instance.Players[0].SpProgress = progress;
+            setup?.Invoke();
+            Press(Buttons.LeftShoulder);
+            Combo("AA");
+            Assert.True(RunUntil(() => Current is SpLevelSelectScreen, 10), "no map");
+            Run(0.5);
+            return (SpLevelSelectScreen)Current;
+        }
+
+        /// <summary>Picks the level on the map with A, dismisses the hint and waits for Running.</summary>
+        public static GameScreen Enter(SpLevelSelectScreen map, int levelNr)
+        {
+            for (int i = 0; i < levelNr; i++) Press(Buttons.DPadRight);
+            Press(Buttons.A);
+            Assert.True(RunUntil(() => Current is GameScreen, 10), "level not loaded");
+            GameScreen level = (GameScreen)Current;
+            Assert.True(RunUntil(() => Field<bool>(level, "mPaused"), 10), "no hint");
+            Press(Buttons.A);
+            Assert.True(RunUntil(() => State(level) == LevelState.Running, 10), "level not running");
+            return level;
+        }
+
+        public static LevelState State(GameScreen level) => Field<LevelState>(level, "mLevelState");
+
         /// <summary>Reads a private field of the game's own code.</summary>
         public static T Field<T>(object owner, string name)
         {

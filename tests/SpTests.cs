@@ -220,7 +220,7 @@ namespace GameTests
             Assert.Equal(5, P1.SpProgress);
             Assert.Equal(1, P1.LevelTopTime[0]);
             Assert.Equal("Ace", P1.LevelTopPlayer[0]);
-            Assert.False(File.Exists(SpDat));
+            Assert.False(File.Exists(SaveFile("sp.dat")));
         }
 
         [Fact]
@@ -305,16 +305,14 @@ namespace GameTests
             Assert.True(orly.State);
         }
 
-        static string SpDat => Path.Combine(SaveDir, "ZenriTec", "sp.dat");
-
         static void DeleteSpDat()
         {
-            if (File.Exists(SpDat)) File.Delete(SpDat);
+            if (File.Exists(SaveFile("sp.dat"))) File.Delete(SaveFile("sp.dat"));
         }
 
         static SpSaveData ReadSpDat()
         {
-            using Stream s = File.OpenRead(SpDat);
+            using Stream s = File.OpenRead(SaveFile("sp.dat"));
             return (SpSaveData)new XmlSerializer(typeof(SpSaveData)).Deserialize(s);
         }
 
@@ -346,34 +344,6 @@ namespace GameTests
             Do(() => PlayerManager.Instance.Players[1].HomePlanet.HealthBar.Update(-100000));
             Assert.True(RunUntil(() => State(level) == LevelState.Exit, 10), "no win");
         }
-
-        /// <summary>From the main menu (menu window hidden with LB, combo AA) to the map.</summary>
-        static SpLevelSelectScreen ToMap(int progress, Action setup = null)
-        {
-            MainMenu();
-            P1.SpProgress = progress;
-            setup?.Invoke();
-            Press(Buttons.LeftShoulder);
-            Combo("AA");
-            Assert.True(RunUntil(() => Current is SpLevelSelectScreen, 10), "no map");
-            Run(0.5);
-            return (SpLevelSelectScreen)Current;
-        }
-
-        /// <summary>Picks the level on the map with A, dismisses the hint and waits for Running.</summary>
-        static GameScreen Enter(SpLevelSelectScreen map, int levelNr)
-        {
-            for (int i = 0; i < levelNr; i++) Press(Buttons.DPadRight);
-            Press(Buttons.A);
-            Assert.True(RunUntil(() => Current is GameScreen, 10), "level not loaded");
-            GameScreen level = (GameScreen)Current;
-            Assert.True(RunUntil(() => Field<bool>(level, "mPaused"), 10), "no hint");
-            Press(Buttons.A);
-            Assert.True(RunUntil(() => State(level) == LevelState.Running, 10), "level not running");
-            return level;
-        }
-
-        static LevelState State(GameScreen level) => Field<LevelState>(level, "mLevelState");
 
         static void Stick(Vector2 direction)
         {
