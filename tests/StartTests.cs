@@ -26,18 +26,20 @@ namespace GameTests
         }
 
         [Fact]
-        public void PoolListHandsOutEachItemOnceUntilMadeUnused()
+        public void PoolListHandsOutItemsInTurnAndEachOnceUntilMadeUnused()
         {
             var pool = new PoolList<Pooled>();
-            Pooled first = new Pooled(), second = new Pooled();
+            Pooled first = new Pooled(), second = new Pooled(), third = new Pooled();
             pool.AddToPool(first);
             pool.AddToPool(second);
+            pool.AddToPool(third);
 
             Assert.Same(first, pool.GetNextAvailable());
-            Assert.Same(second, pool.GetNextAvailable());
-            Assert.Null(pool.GetNextAvailable());
             pool.MakeUnused(first);
+            Assert.Same(second, pool.GetNextAvailable());
+            Assert.Same(third, pool.GetNextAvailable());
             Assert.Same(first, pool.GetNextAvailable());
+            Assert.Null(pool.GetNextAvailable());
         }
     }
 }

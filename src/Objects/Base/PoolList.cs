@@ -9,6 +9,7 @@ namespace ZenriTec.Objects.Base
     public class PoolList<T> where T : class, IPoolable
     {
         readonly List<T> mPoolables = new List<T>();
+        int mNext;
 
         public List<T> Poolables
         {
@@ -23,15 +24,18 @@ namespace ZenriTec.Objects.Base
         }
 
         /// <summary>
-        /// Marks and returns the first unused object, or null when all are in use.
+        /// Marks and returns the first unused object after the one handed out last, wrapping round
+        /// to the start, or null when all are in use.
         /// </summary>
         public T GetNextAvailable()
         {
-            foreach (T poolable in mPoolables)
+            for (int i = 0; i < mPoolables.Count; i++)
             {
+                T poolable = mPoolables[(mNext + i) % mPoolables.Count];
                 if (!poolable.Used)
                 {
                     poolable.Used = true;
+                    mNext = poolable.Index + 1;
                     return poolable;
                 }
             }
