@@ -9,6 +9,7 @@ using ZenriTec.Objects.ComboSystem;
 using ZenriTec.Objects.Game;
 using ZenriTec.Objects.Game.AI;
 using ZenriTec.Objects.Game.Fleets;
+using ZenriTec.Objects.Game.FX;
 using ZenriTec.Objects.Game.Missiles;
 using ZenriTec.Objects.Game.Satellites;
 using ZenriTec.Objects.Game.Schmoks;
@@ -142,10 +143,13 @@ namespace GameTests
             Assert.False(enemy.ShieldActive);
             Assert.Equal(0, enemy.CurrentShips);
             Assert.Equal(98, enemy.HealthBar.Current); // 10 - 5 shield - 3 ships
+            // The explosion at the home runs its 5x5 sheet from the top row to the bottom one.
+            FlatRedBall.Graphics.Animation.AnimationChain rows = Field<FlatRedBall.Sprite>(Assert.Single(Field<List<Explosion>>(FXManager.Instance, "mActiveExplosions")), "mSprite").CurrentChain;
+            Assert.Equal((0f, 1f), (rows[0].TopCoordinate, (float)System.Math.Round(rows[24].BottomCoordinate, 3)));
         }
 
         [Fact]
-        public void KineticShieldAbsorbsMissilesAndEmTorpedoKnocksItDown()
+        public void KineticShieldAbsorbsMissilesEmTorpedoKnocksItDownAndCrossingRocketsTradeDamageOnce()
         {
             EnterLevel(3);
             QuietAi();
@@ -166,6 +170,29 @@ namespace GameTests
             Assert.True(RunUntil(() => Missiles.Count == 0, 30));
             Assert.False(enemy.ShieldActive);
             Assert.Equal(100, enemy.HealthBar.Current);
+
+            // A rocket that dies crossing one rocket does no damage to a second one beside it.
+            Microsoft.Xna.Framework.Vector3 middle = (home.Position + enemy.Position) / 2;
+            Missile Place(Homeworld from, Homeworld to, Microsoft.Xna.Framework.Vector3 at)
+            {
+                Fire(MissileType.MiniRocket, from, to);
+                Missile m = Missiles.Last();
+                Do(() => m.Position = at);
+                return m;
+            }
+            Place(home, enemy, middle);
+            Place(enemy, home, middle);
+            Missile spared = Place(enemy, home, middle);
+            Run(Frame);
+            Assert.Same(spared, Assert.Single(Missiles));
+            Assert.Equal(10, spared.Health);
+            Assert.True(RunUntil(() => Missiles.Count == 0, 30));
+
+            // A rocket that lands on its planet takes no part in a crossing in the same frame.
+            Place(enemy, home, home.Position);
+            Missile outgoing = Place(home, enemy, home.Position);
+            Run(Frame);
+            Assert.Same(outgoing, Assert.Single(Missiles));
         }
 
         [Fact]
@@ -201,6 +228,19 @@ namespace GameTests
             Combo("AAXB", Buttons.DPadRight);
             Assert.True(RunUntil(() => Fleets.Count == 0, 6), "fleet not destroyed");
             AssertUnlockedAndSaved(AwardmentId.UMadBro);
+
+            // An interceptor keeps chasing its fleet when another fleet of that side lands.
+            Energy(1000);
+            Fleet chased = Launch(AI.HomePlanet, P1.HomePlanet, 80);
+            Run(3);
+            Combo("AAXB", Buttons.DPadRight);
+            InterceptorMissile interceptor = (InterceptorMissile)Assert.Single(Missiles);
+            Assert.Same(chased, interceptor.FleetTarget);
+            Fleet landing = Launch(AI.HomePlanet, P1.HomePlanet, 5);
+            Do(() => landing.Position = P1.HomePlanet.Position);
+            Run(Frame);
+            Assert.DoesNotContain(landing, Fleets);
+            Assert.Same(chased, interceptor.FleetTarget);
         }
 
         [Fact]
@@ -237,6 +277,10 @@ namespace GameTests
             System.Reflection.FieldInfo streak = typeof(ComboBar).GetField("mStreakCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 
             Assert.Equal(10, Type());
+            Assert.True(RunUntil(() => schmoks.Count > 0, 5));
+            Run(Frame);
+            Schmok shown = schmoks.First();
+            Assert.Equal(shown.Z + 0.001f, Field<FlatRedBall.Sprite>(shown, "mBackDrop").Z, 5);
             streak.SetValue(cb, 14);
             Assert.Equal(10, Type()); // the 15th in a row raises the multiplier for the next
             Assert.Equal(20, Type());
@@ -256,7 +300,10 @@ namespace GameTests
         public void AiFiresRocketsAndSendsFleets()
         {
             EnterLevel(2);
+            Do(() => AI.HomePlanet.CurrentShips = 4);
             Assert.True(RunUntil(() => Fleets.Any(f => f.Owner == AI), 25), "no AI fleet");
+            // With no satellite of its own the AI sends up to 10 ships, taken from home.
+            Assert.Equal((4, 0), (Fleets.Single(f => f.Owner == AI).ShipCount, AI.HomePlanet.CurrentShips));
             Assert.True(RunUntil(() => P1.HomePlanet.HealthBar.Current < 30, 40), "no AI rocket hit");
         }
 

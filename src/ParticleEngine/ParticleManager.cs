@@ -595,7 +595,7 @@ namespace ZenriTec.ParticleEngine
                                                                                                          ReleaseScale = new Range(.8f,4),
                                                                                                          ReleaseSpeed = new Range(0, 6),
                                                                                                          ReleaseColour = new ColourRange{Blue = new Range(.6f, .8f ),
-                                                                                                             Green = new Range(3,.5f),
+                                                                                                             Green = new Range(.3f,.5f),
                                                                                                              Red = new Range(.3f,.3f)},
                                                                                                          ParticleTexture = FlatRedBallServices.Load<Texture2D>(@"Content\sprite\particles\Particle004"),
                                                                                                          Radius = 1,

@@ -101,6 +101,7 @@ namespace FlatRedBall
         public float YVelocity { get => Velocity.Y; set => Velocity.Y = value; }
         public float RelativeX { get => mRelative.X; set => mRelative.X = value; }
         public float RelativeY { get => mRelative.Y; set => mRelative.Y = value; }
+        public float RelativeZ { get => mRelative.Z; set => mRelative.Z = value; }
         public float RotationZ { get; set; }
         public float RelativeRotationZ { get; set; }
         public float RelativeRotationZVelocity { get; set; }

@@ -128,6 +128,7 @@ namespace SynapseGaming.LightingSystem.Effects
     public class BaseRenderableEffect
     {
         public BaseRenderableEffect Clone() { return (BaseRenderableEffect)MemberwiseClone(); }
+        public void Dispose() { }
     }
 
     public class BaseMaterialEffect : BaseRenderableEffect

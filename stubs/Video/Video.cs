@@ -21,6 +21,7 @@ namespace VideoDevice
         public void Pause() => State = MediaState.Paused;
         public void Resume() => State = MediaState.Playing;
         public void Stop() => State = MediaState.Stopped;
+        public void Dispose() => mTexture?.Dispose();
 
         // MonoGame has no public way to the running Game, so its internal Game.Instance is read.
         public Texture2D GetTexture() => mTexture ??= new Texture2D(((Game)typeof(Game)

@@ -51,7 +51,7 @@ namespace ZenriTec.Objects.Base
 
         public void Stop()
         {
-            if (mVideoPlayer.State == MediaState.Playing)
+            if (mVideoPlayer.State != MediaState.Stopped)
             {
                 mVideoPlayer.Stop();
             }
@@ -90,6 +90,8 @@ namespace ZenriTec.Objects.Base
         public void Destroy()
         {
             Stop();
+            mVideoPlayer.Dispose();
+            mSpriteBatch.Dispose();
         }
 
         /// <summary>

@@ -339,6 +339,7 @@ namespace ZenriTec.Objects.ComboSystem
 				button.Detach();
 				ButtonFactory.Instance.recycleButton(button);
 			}
+			global::ZenriTec.Objects.Base.PauseManager.Instance.RemovePausable(this);
 		}
 		public void ResetInputBar()
 		{

@@ -77,7 +77,7 @@ namespace ZenriTec.Objects.Game {
             mCurrentPoints.AttachTo(this, true);
             mCurrentPoints.AdjustPositionForPixelPerfectDrawing = true;
             mCurrentPoints.SetPixelPerfectScale(SpriteManager.Camera);
-            mCurrentPoints.Visible = visible;
+            mCurrentPoints.Visible = visible && showPoints;
             mCurrentPoints.HorizontalAlignment = HorizontalAlignment.Center;
             mCurrentPoints.Font = FontManager.Instance.getFont(FontType.RepublikaSmall);
 
@@ -86,7 +86,7 @@ namespace ZenriTec.Objects.Game {
             mPercentage.AdjustPositionForPixelPerfectDrawing = true;
             mPercentage.SetPixelPerfectScale(SpriteManager.Camera);
             mPercentage.RelativeX += mFullScale + 0.5f;
-            mPercentage.Visible = visible;
+            mPercentage.Visible = visible && showPercentage;
             mPercentage.Font = FontManager.Instance.getFont(FontType.RepublikaSmall);
         }
 

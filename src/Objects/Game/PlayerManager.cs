@@ -104,14 +104,16 @@ namespace ZenriTec.Objects.Game
 		}
 
 		/// <summary>
-		/// Destroys both players. Slot 1 is kept only when it holds a human, so a second human
-		/// stays registered while a non-human opponent is dropped.
+		/// Destroys the players in both slots, passing over an empty one. Slot 1 is kept only when
+		/// it holds a human, so a second human stays registered while a non-human opponent is
+		/// dropped.
 		/// </summary>
 		public void cleanUp()
 		{
 			foreach (Player p in mPlayers)
 			{
-				p.Destroy();
+				if (p != null)
+					p.Destroy();
 			}
 
 			if (mPlayers[1] != null && mPlayers[1].Type != PlayerType.Human)

@@ -246,9 +246,9 @@ namespace ZenriTec.Objects.Game.AI
 		}
 
 		/// <summary>
-		/// Empties the AI satellite with the most ships, or else sends 10 from home. The target is
-		/// a random satellite not owned by the AI, which may be neutral, or the opponent home if
-		/// there is none. Nulling source or destination marks the satellite as the end point.
+		/// Empties the AI satellite with the most ships, or else sends up to 10 from home. The
+		/// target is a random satellite not owned by the AI, which may be neutral, or the opponent
+		/// home if there is none. Nulling source or destination marks the satellite as the end point.
 		/// </summary>
 		private static void HandleSimpleShipStrategy()
 		{
@@ -267,6 +267,9 @@ namespace ZenriTec.Objects.Game.AI
 				shipCount = sourceSat.CurrentShipCount;
 				sourceSat.UpdateShipCount (-sourceSat.CurrentShipCount);
 				source = null;
+			} else {
+				shipCount = Math.Min (shipCount, source.CurrentShips);
+				source.UpdateShipCount (-shipCount);
 			}
 
 			//random choice from enemy satellites

@@ -17,7 +17,7 @@ namespace ZenriTec.Objects.Game.FX {
             // UV cell, and a new row starts every 5 frames.
             for(int i = 0; i < 25; i++) {
                 chain.Add(new AnimationFrame("Content\\sprite\\explosion0", 0.05f, cmName));
-                if(i % 5 == 0) {
+                if(i > 0 && i % 5 == 0) {
                     top += 0.2f;
                     count = 0;
                 }

@@ -59,11 +59,12 @@ namespace ZenriTec.Objects.Game.Fleets {
         }
 
         /// <summary>
-        /// Enemy interceptors lose their fleet target so they never chase a recycled fleet.
+        /// Enemy interceptors chasing this fleet lose their fleet target so they never chase a
+        /// recycled fleet.
         /// </summary>
         public void RemoveFleet(Fleet fleet) {
             foreach (Missile msl in MissileManager.Instance.ActiveMissiles) {
-                if (msl is InterceptorMissile && msl.Origin.Owner != fleet.Owner) {
+                if (msl is InterceptorMissile && msl.Origin.Owner != fleet.Owner && (msl as InterceptorMissile).FleetTarget == fleet) {
                     (msl as InterceptorMissile).FleetTarget = null;
                 }
             }

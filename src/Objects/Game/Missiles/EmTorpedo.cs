@@ -24,6 +24,7 @@ namespace ZenriTec.Objects.Game.Missiles
             mType = MissileType.EMTorpedo;
             mHealthDamage = 5;
             mBaseSpeed = 4f;
+            UpdateDirection();
             mBaseHealth = 5;
 
             //---------------------------------------------

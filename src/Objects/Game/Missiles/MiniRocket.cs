@@ -16,6 +16,7 @@ namespace ZenriTec.Objects.Game.Missiles {
             mType = MissileType.MiniRocket;
             mHealthDamage = 10;
             mBaseSpeed = 3f;
+            UpdateDirection();
             mBaseHealth = 10;
 
             mSprite = new Sprite { 

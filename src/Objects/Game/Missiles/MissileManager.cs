@@ -178,14 +178,17 @@ namespace ZenriTec.Objects.Game.Missiles
                             else
                             {
                                 // Missiles with the same target never collide with each other.
-                                // Only missiles aimed at different targets trade damage.
+                                // Only missiles aimed at different targets trade damage, and only
+                                // while both are alive and neither was removed earlier this frame.
                                 foreach (Missile otherMissile in mActiveMissiles)
                                 {
                                     if (otherMissile != missile
                                      && otherMissile.Target != missile.Target
                                      && otherMissile.Type != MissileType.EMTorpedo
                                      && otherMissile.Type != MissileType.Interceptor
+                                     && missile.Health > 0
                                      && otherMissile.Health > 0
+                                     && !mToRemove.Contains(otherMissile)
                                      && missile.CollisionShape.CollideAgainst(otherMissile.CollisionShape))
                                     {
                                         // Both missiles lose the other's damage at once. Example:

@@ -39,6 +39,7 @@ namespace ZenriTec.Objects.Game.Missiles
 		    mType = MissileType.QuantumBomb;
             mHealthDamage = 50;
             mBaseSpeed = 0.9f;
+            UpdateDirection();
             mBaseHealth = 30;
 
             // Set sprite

@@ -307,6 +307,9 @@ namespace ZenriTec.Objects.Game.Satellites
         {
             SpriteManager.RemovePositionedObject(this);
             SunBurnManager.Instance.SceneInterface.ObjectManager.Remove(mModel);
+            // The effects cloned in AddToManagers belong to this satellite alone.
+            foreach (RenderableMesh m in mModel.RenderableMeshes)
+                m.Effect.Dispose();
             ShapeManager.Remove(mCollisionShape);
             TextManager.RemoveText(mCurrentShipsLabel);
         }

@@ -34,7 +34,7 @@ namespace ZenriTec.Objects.Game.Schmoks
                 "Content\\sprite\\sqrBackWhite", cmName) };
             // The backdrop sits a little behind the buttons at relative Z 0.001.
             mBackDrop.AttachTo(this, false);
-            mBackDrop.Z = 0.001f;
+            mBackDrop.RelativeZ = 0.001f;
         }
 
         #region IPoolable implementation
