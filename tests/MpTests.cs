@@ -148,6 +148,12 @@ namespace GameTests
             double played = Field<double>(gs, "mPlayTime");
             Run(1);
             Assert.Equal((true, true, played), (Field<bool>(gs, "mPaused"), Field<FlatRedBall.Sprite>(gs, "mPauseBoxSprite").Visible, Field<double>(gs, "mPlayTime")));
+            // Opening and closing the guide while paused keeps the pause.
+            Microsoft.Xna.Framework.GamerServices.Guide.IsVisible = true;
+            Run(Frame);
+            Microsoft.Xna.Framework.GamerServices.Guide.IsVisible = false;
+            Run(Frame);
+            Assert.True(Field<FlatRedBall.Sprite>(gs, "mPauseBoxSprite").Visible);
             Press(0, Buttons.A);
             Run(1);
             Assert.False(Field<bool>(gs, "mPaused"));

@@ -156,6 +156,13 @@ namespace GameTests
             Press(Buttons.Start);
             Assert.True(Field<bool>(level, "mPaused"));
             Assert.True(Field<Sprite>(level, "mPauseBoxSprite").Visible);
+            // Pulling the pad while paused leaves the game paused, and so does plugging it back in.
+            Unplug(0);
+            Run(Frame);
+            Assert.True(Field<bool>(level, "mPaused"));
+            Hold(0);
+            Run(Frame);
+            Assert.True(Field<Sprite>(level, "mPauseBoxSprite").Visible);
             // Longer than the AI's ship-action (20 s) and rocket (22 s) intervals.
             Run(25, 0.1);
             Press(Buttons.A);

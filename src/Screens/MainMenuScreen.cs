@@ -528,9 +528,10 @@ namespace ZenriTec.Screens
             
             SoundManager.Instance.StartMusic("pwn");
             
-			// mMenuState is false at this point, so the menu starts slid into view. In
-			// WaitForController that is not prevented here.
-			ToggleMainMenu();
+			// mMenuState is false at this point, so the menu starts slid into view once a player
+			// is in slot 0. In WaitForController it stays out until Start claims a pad.
+			if (mScreenState == ScreenState.Running)
+				ToggleMainMenu();
 		}
         #endregion
         

@@ -205,9 +205,9 @@ namespace ZenriTec.Screens
 
             SpriteManager.AddSprite(mPlayer1Thumb);
             SpriteManager.AddToLayer(mPlayer1Thumb, Layers[1]);
-            // This is checked after the block above, which may have nulled Players[1], so an unset
-            // mPlayer2Thumb is never added.
-            if (PlayerManager.Instance.Players[1] != null)
+            // mPlayer2Thumb is set only for a connected human in slot 1, so an unset thumbnail is
+            // never added.
+            if (mPlayer2Thumb != null)
             {
                 SpriteManager.AddSprite(mPlayer2Thumb);
                 SpriteManager.AddToLayer(mPlayer2Thumb, Layers[1]);

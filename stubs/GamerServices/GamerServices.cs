@@ -1,4 +1,5 @@
 // Stand-in for XNA GamerServices (not in MonoGame): no Live, no Guide overlay, no store.
+// Guide.IsVisible stays false unless a test sets it to stand for the overlay.
 // The game stays in trial mode (only a test's own Guide.IsTrialMode = false unlocks it),
 // ShowMarketplace buys nothing, and ShowSignIn signs a local profile in on every pad slot without one.
 using System;
@@ -14,7 +15,7 @@ namespace Microsoft.Xna.Framework.GamerServices
     public static class Guide
     {
         public static bool IsTrialMode { get; set; } = true;
-        public static bool IsVisible => false;
+        public static bool IsVisible { get; set; }
 
         // The stand-in cannot tell which pad opened the sign-in, so every free slot gets a profile.
         public static void ShowSignIn(int paneCount, bool onlineOnly)

@@ -778,7 +778,7 @@ namespace ZenriTec.Screens.Levels
                     player.Controller.IsConnected &&
                     (player.Controller.ButtonPushed(Xbox360GamePad.Button.Start) ||
                     (player.Controller.ButtonPushed(Xbox360GamePad.Button.RightShoulder) && !mPauseBoxSprite.Visible && !msgPause)) ||
-                    (player.Type == PlayerType.Human && (player.Controller.WasDisconnectedThisFrame || player.Controller.WasConnectedThisFrame)))
+                    (player.Type == PlayerType.Human && !mPaused && (player.Controller.WasDisconnectedThisFrame || player.Controller.WasConnectedThisFrame)))
                 {
                     SoundManager.Instance.PlaySoundFx("beep3", true);
                     PauseGame(player.Controller.ButtonPushed(Xbox360GamePad.Button.RightShoulder)?PauseType.MovesWindow:PauseType.PauseBox);
@@ -788,10 +788,10 @@ namespace ZenriTec.Screens.Levels
             }
 
             // The guide pauses the game only if it was not already paused; closing the guide then
-            // toggles, which also resumes a game the player had paused.
+            // resumes only a pause that the guide made.
             if (Guide.IsVisible && !mGuidePause)
             {
-                mGuidePause = true;
+                mGuidePause = !mPaused;
                 if (!mPaused)
                 {
                     PauseGame(PauseType.Neutral);

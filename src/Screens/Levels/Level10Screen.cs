@@ -56,6 +56,7 @@ namespace ZenriTec.Screens.Levels
             Player player = PlayerManager.Instance.Players[0];
             player.HomePlanet = hwPlayer;
             player.CB = combobar;
+            player.ComboControl = powerButton;
             // These reflection targets must stay public methods named LevelUp and LevelDown that
             // take a Player.
             player.CB.LevelUpFunc = new ReflectionAction<Level10Screen>(this, "LevelUp", new object[] { player });

@@ -696,13 +696,12 @@ namespace ZenriTec.Screens.Multiplayer
             {
                 if (player.Type == PlayerType.Human)
                 {
-                    // Any controller that connects or disconnects also toggles the pause. This
-                    // means a dropped pad pauses the match, but it can also unpause an already
-                    // paused match.
+                    // Any controller that connects or disconnects also pauses a running match,
+                    // so a dropped pad pauses it; a paused match stays paused.
                     if ((player.Controller.IsConnected &&
                         player.Controller.ButtonPushed(Xbox360GamePad.Button.Start)) ||
-                        (player.Controller.WasDisconnectedThisFrame ||
-                        player.Controller.WasConnectedThisFrame))
+                        (!mPaused && (player.Controller.WasDisconnectedThisFrame ||
+                        player.Controller.WasConnectedThisFrame)))
                     {
                         SoundManager.Instance.PlaySoundFx("beep3", true);
                         PauseGame(true);
@@ -711,12 +710,12 @@ namespace ZenriTec.Screens.Multiplayer
                 }
             }
 
-            // mGuidePause makes sure the guide opening and closing each act only once. When the
-            // guide closes, PauseGame toggles the state, which also undoes a pause that was made
-            // by hand while the guide was open.
+            // mGuidePause makes sure the guide opening and closing each act only once. It is set
+            // only when the guide itself pauses the match, so closing the guide resumes only that
+            // pause and not one made by hand.
             if (Guide.IsVisible && mGuidePause == false)
             {
-                mGuidePause = true;
+                mGuidePause = !mPaused;
                 if (mPaused == false)
                 {
                     PauseGame(false);
