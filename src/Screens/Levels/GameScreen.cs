@@ -67,7 +67,7 @@ namespace ZenriTec.Screens.Levels
 
         private readonly string mBgMusicName;
 
-        private Player mLooser; //need a field to check wincondition-status in outro (otherwise the check is done twice in a row, and the second check is always false)
+        private Player mLoser; //need a field to check wincondition-status in outro (otherwise the check is done twice in a row, and the second check is always false)
 
         private Text mTimerText;
         private Text mMainNoticeText;
@@ -522,13 +522,13 @@ namespace ZenriTec.Screens.Levels
 
                             //victory conditions
                             #region WinCondition
-                            mLooser = PlayerManager.Instance.checkWinConditions();
+                            mLoser = PlayerManager.Instance.checkWinConditions();
                             // A non-null loser ends the match; subsystems are not updated on that
                             // frame.
-                            if (mLooser != null)
+                            if (mLoser != null)
                             {
                                 //display result
-                                if (mLooser != PlayerManager.Instance.Players[0])
+                                if (mLoser != PlayerManager.Instance.Players[0])
                                     ShowWinBox();
                                 else
                                     ShowFailBox();

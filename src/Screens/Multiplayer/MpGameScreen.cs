@@ -74,7 +74,7 @@ namespace ZenriTec.Screens.Multiplayer
         private bool mGuidePause;
         private AsyncLoadingState mLoadState;
         private LevelState mLevelState;
-        private Player mLooser;
+        private Player mLoser;
 
         protected double mPlayTime;
         protected double mLastTimerUpdate;
@@ -398,15 +398,15 @@ namespace ZenriTec.Screens.Multiplayer
                             // checkWinConditions returns the losing player, or null while the
                             // match goes on. The subsystems are updated only in the frames where
                             // no one has lost.
-                            mLooser = PlayerManager.Instance.checkWinConditions();
+                            mLoser = PlayerManager.Instance.checkWinConditions();
 
-                            if (mLooser != null)
+                            if (mLoser != null)
                             {
                                 String winning = "Player 1"; 
                                 SignedInGamer g;
                                 // The win streaks are stored per slot. The winner's streak goes up
                                 // by one and the loser's is reset to 0.
-                                if (mLooser == PlayerManager.Instance.Players[0])
+                                if (mLoser == PlayerManager.Instance.Players[0])
                                 {
                                     g =
                                         Gamer.SignedInGamers[
