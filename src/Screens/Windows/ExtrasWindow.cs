@@ -14,9 +14,9 @@ namespace ZenriTec.Screens.Windows
     {
         /// <summary>
         /// Index of the last menu entry, not the number of entries: the three items are indexed 0
-        /// to 2, and mSelectItemOffset must hold mItemCount + 1 values.
+        /// to 2, and mSelectItemOffset must hold mLastItemIndex + 1 values.
         /// </summary>
-        const int mItemCount = 2;
+        const int mLastItemIndex = 2;
         Text mAwardMenuItem;
         Text mResetSpMenuItem;
         Text mCreditsMenuItem;
@@ -123,13 +123,13 @@ namespace ZenriTec.Screens.Windows
             {
                 // Down moves to the next entry and wraps from the last one back to 0; Up below
                 // wraps from 0 to the last one.
-                if (mSelection < mItemCount)
+                if (mSelection < mLastItemIndex)
                 {
                     ++mSelection;
                     mSelectBox.RelativeY = mSelectItemOffset[mSelection];
                     SoundManager.Instance.PlaySoundFx("step1", true);
                 }
-                else if (mSelection == mItemCount)
+                else if (mSelection == mLastItemIndex)
                 {
                     mSelection = 0;
                     mSelectBox.RelativeY = mSelectItemOffset[mSelection];
@@ -146,7 +146,7 @@ namespace ZenriTec.Screens.Windows
                 }
                 else if(mSelection == 0)
                 {
-                    mSelection = mItemCount;
+                    mSelection = mLastItemIndex;
                     mSelectBox.RelativeY = mSelectItemOffset[mSelection];
                     SoundManager.Instance.PlaySoundFx("step1", true);
                 }

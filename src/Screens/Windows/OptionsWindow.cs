@@ -22,9 +22,9 @@ namespace ZenriTec.Screens.Windows
 
         /// <summary>
         /// This is the last row index (0 to 3), not the number of rows; navigation wraps at this
-        /// value, and mSelectItemOffset needs mItemCount + 1 entries.
+        /// value, and mSelectItemOffset needs mLastItemIndex + 1 entries.
         /// </summary>
-        const int mItemCount = 3;
+        const int mLastItemIndex = 3;
 
         Text mMusicMenuItem;
         Text mFxMenuItem;
@@ -152,13 +152,13 @@ namespace ZenriTec.Screens.Windows
             // Up and down wrap around: down from row 3 goes to 0, up from 0 goes to 3.
             if (gamePad.ButtonPushed(Xbox360GamePad.Button.DPadDown) || gamePad.LeftStick.AsDPadPushed(Xbox360GamePad.DPadDirection.Down))
             {
-                if (mSelection < (mItemCount))
+                if (mSelection < (mLastItemIndex))
                 {
                     mSelection++;
                     mSelectBox.RelativeY = mSelectItemOffset[mSelection];
                     SoundManager.Instance.PlaySoundFx("step1", true);
                 }
-                else if (mSelection == mItemCount)
+                else if (mSelection == mLastItemIndex)
                 {
                     mSelection = 0;
                     mSelectBox.RelativeY = mSelectItemOffset[mSelection];
@@ -175,7 +175,7 @@ namespace ZenriTec.Screens.Windows
                 }
                 else if (mSelection == 0)
                 {
-                    mSelection = mItemCount;
+                    mSelection = mLastItemIndex;
                     mSelectBox.RelativeY = mSelectItemOffset[mSelection];
                     SoundManager.Instance.PlaySoundFx("step1", true);
                 }
