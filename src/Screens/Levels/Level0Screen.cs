@@ -70,7 +70,7 @@ namespace ZenriTec.Screens.Levels
             // The move description starts hidden and is added to the list GameScreen shows from.
             mAvailableMoveDescriptions.Add(mRightDescriptionMr);
 
-            Player player1 = PlayerManager.Instance.Players[0] as Player;
+            Player player1 = PlayerManager.Instance.Players[0];
             player1.HomePlanet = mRedMoon;
             player1.CB = mPlayerCB;
             // Level-up and level-down point to the empty methods below, so the combo bar never

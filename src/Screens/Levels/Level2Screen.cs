@@ -236,7 +236,7 @@ namespace ZenriTec.Screens.Levels
             // The layers are created just above, before the player objects are added to them.
             PlayerManager.Instance.AddToManagers(Layers);
             // Relies on Initialize having already assigned CB to player 0.
-            PlayerManager.Instance.Players[0].CB.EnergyBar.Update((int)200);
+            PlayerManager.Instance.Players[0].CB.EnergyBar.Update(200);
 
             base.AddToManagers();
         }

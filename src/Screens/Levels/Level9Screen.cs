@@ -180,8 +180,8 @@ namespace ZenriTec.Screens.Levels
             // Scale is half the texture size in pixels divided by pixels per unit at the sprite's
             // depth, so the sprite draws at its native pixel size. For example, a 256-pixel-wide
             // texture at 32 pixels per unit gives ScaleX 4, which is 8 units or 256 pixels wide.
-            desc.ScaleX = (float)((0.5f * desc.Texture.Width) / SpriteManager.Camera.PixelsPerUnitAt(desc.Z));
-            desc.ScaleY = (float)((0.5f * desc.Texture.Height) / SpriteManager.Camera.PixelsPerUnitAt(desc.Z));
+            desc.ScaleX = (0.5f * desc.Texture.Width) / SpriteManager.Camera.PixelsPerUnitAt(desc.Z);
+            desc.ScaleY = (0.5f * desc.Texture.Height) / SpriteManager.Camera.PixelsPerUnitAt(desc.Z);
             // Move descriptions start hidden and are kept in the order added: mr, bs, sh, torp,
             // qb, im, fs.
             desc.Visible = false;
@@ -189,43 +189,43 @@ namespace ZenriTec.Screens.Levels
 
             desc = new Sprite();
             desc.Texture = FlatRedBallServices.Load<Microsoft.Xna.Framework.Graphics.Texture2D>(@"Content\sprite\moveDesc_bs", ContentManagerName);
-            desc.ScaleX = (float)((0.5f * desc.Texture.Width) / SpriteManager.Camera.PixelsPerUnitAt(desc.Z));
-            desc.ScaleY = (float)((0.5f * desc.Texture.Height) / SpriteManager.Camera.PixelsPerUnitAt(desc.Z));
+            desc.ScaleX = (0.5f * desc.Texture.Width) / SpriteManager.Camera.PixelsPerUnitAt(desc.Z);
+            desc.ScaleY = (0.5f * desc.Texture.Height) / SpriteManager.Camera.PixelsPerUnitAt(desc.Z);
             desc.Visible = false;
             mAvailableMoveDescriptions.Add(desc);
 
             desc = new Sprite();
             desc.Texture = FlatRedBallServices.Load<Microsoft.Xna.Framework.Graphics.Texture2D>(@"Content\sprite\moveDesc_sh", ContentManagerName);
-            desc.ScaleX = (float)((0.5f * desc.Texture.Width) / SpriteManager.Camera.PixelsPerUnitAt(desc.Z));
-            desc.ScaleY = (float)((0.5f * desc.Texture.Height) / SpriteManager.Camera.PixelsPerUnitAt(desc.Z));
+            desc.ScaleX = (0.5f * desc.Texture.Width) / SpriteManager.Camera.PixelsPerUnitAt(desc.Z);
+            desc.ScaleY = (0.5f * desc.Texture.Height) / SpriteManager.Camera.PixelsPerUnitAt(desc.Z);
             desc.Visible = false;
             mAvailableMoveDescriptions.Add(desc);
 
             desc = new Sprite();
             desc.Texture = FlatRedBallServices.Load<Microsoft.Xna.Framework.Graphics.Texture2D>(@"Content\sprite\moveDesc_torp", ContentManagerName);
-            desc.ScaleX = (float)((0.5f * desc.Texture.Width) / SpriteManager.Camera.PixelsPerUnitAt(desc.Z));
-            desc.ScaleY = (float)((0.5f * desc.Texture.Height) / SpriteManager.Camera.PixelsPerUnitAt(desc.Z));
+            desc.ScaleX = (0.5f * desc.Texture.Width) / SpriteManager.Camera.PixelsPerUnitAt(desc.Z);
+            desc.ScaleY = (0.5f * desc.Texture.Height) / SpriteManager.Camera.PixelsPerUnitAt(desc.Z);
             desc.Visible = false;
             mAvailableMoveDescriptions.Add(desc);
 
             desc = new Sprite();
             desc.Texture = FlatRedBallServices.Load<Microsoft.Xna.Framework.Graphics.Texture2D>(@"Content\sprite\moveDesc_qb", ContentManagerName);
-            desc.ScaleX = (float)((0.5f * desc.Texture.Width) / SpriteManager.Camera.PixelsPerUnitAt(desc.Z));
-            desc.ScaleY = (float)((0.5f * desc.Texture.Height) / SpriteManager.Camera.PixelsPerUnitAt(desc.Z));
+            desc.ScaleX = (0.5f * desc.Texture.Width) / SpriteManager.Camera.PixelsPerUnitAt(desc.Z);
+            desc.ScaleY = (0.5f * desc.Texture.Height) / SpriteManager.Camera.PixelsPerUnitAt(desc.Z);
             desc.Visible = false;
             mAvailableMoveDescriptions.Add(desc);
 
             desc = new Sprite();
             desc.Texture = FlatRedBallServices.Load<Microsoft.Xna.Framework.Graphics.Texture2D>(@"Content\sprite\moveDesc_im", ContentManagerName);
-            desc.ScaleX = (float)((0.5f * desc.Texture.Width) / SpriteManager.Camera.PixelsPerUnitAt(desc.Z));
-            desc.ScaleY = (float)((0.5f * desc.Texture.Height) / SpriteManager.Camera.PixelsPerUnitAt(desc.Z));
+            desc.ScaleX = (0.5f * desc.Texture.Width) / SpriteManager.Camera.PixelsPerUnitAt(desc.Z);
+            desc.ScaleY = (0.5f * desc.Texture.Height) / SpriteManager.Camera.PixelsPerUnitAt(desc.Z);
             desc.Visible = false;
             mAvailableMoveDescriptions.Add(desc);
 
             desc = new Sprite();
             desc.Texture = FlatRedBallServices.Load<Microsoft.Xna.Framework.Graphics.Texture2D>(@"Content\sprite\moveDesc_fs", ContentManagerName);
-            desc.ScaleX = (float)((0.5f * desc.Texture.Width) / SpriteManager.Camera.PixelsPerUnitAt(desc.Z));
-            desc.ScaleY = (float)((0.5f * desc.Texture.Height) / SpriteManager.Camera.PixelsPerUnitAt(desc.Z));
+            desc.ScaleX = (0.5f * desc.Texture.Width) / SpriteManager.Camera.PixelsPerUnitAt(desc.Z);
+            desc.ScaleY = (0.5f * desc.Texture.Height) / SpriteManager.Camera.PixelsPerUnitAt(desc.Z);
             desc.Visible = false;
             mAvailableMoveDescriptions.Add(desc);
 

@@ -283,7 +283,7 @@ namespace ZenriTec.Screens.Multiplayer
             mSBBackGround.End();
 
             // postition the backgound
-            mSBBackGround.World = Matrix.CreateTranslation(0f,0f,5.0f) * Matrix.CreateRotationY((float)MathHelper.Pi);
+            mSBBackGround.World = Matrix.CreateTranslation(0f,0f,5.0f) * Matrix.CreateRotationY(MathHelper.Pi);
 
             SunBurnManager.Instance.SceneInterface.ObjectManager.Submit(mSBBackGround);
 

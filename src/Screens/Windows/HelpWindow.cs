@@ -28,8 +28,8 @@ namespace ZenriTec.Screens.Windows {
             mFrameSprite.Texture = FlatRedBallServices.Load<Microsoft.Xna.Framework.Graphics.Texture2D>(@"Content\sprite\helpMenu", cmName);
             // Half the texture size in world units gives a sprite its pixel-for-pixel size, since
             // Scale is a half extent.
-            mFrameSprite.ScaleX = (0.5f * mFrameSprite.Texture.Width) / (SpriteManager.Camera.PixelsPerUnitAt(mFrameSprite.Z) / 1.0f);
-            mFrameSprite.ScaleY = (0.5f * mFrameSprite.Texture.Height) / (SpriteManager.Camera.PixelsPerUnitAt(mFrameSprite.Z) / 1.0f);
+            mFrameSprite.ScaleX = (0.5f * mFrameSprite.Texture.Width) / SpriteManager.Camera.PixelsPerUnitAt(mFrameSprite.Z);
+            mFrameSprite.ScaleY = (0.5f * mFrameSprite.Texture.Height) / SpriteManager.Camera.PixelsPerUnitAt(mFrameSprite.Z);
 
             mLeftArrow = new Sprite();
             mLeftArrow.Texture = FlatRedBallServices.Load<Microsoft.Xna.Framework.Graphics.Texture2D>(@"Content\sprite\arrowRight", cmName);
