@@ -108,7 +108,7 @@ namespace ZenriTec.Screens.Levels
         public override void AddToManagers()
         {
             // The five layers must exist before PlayerManager adds its objects to them.
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < mLayerCount; i++)
             {
                 Layers.Add(FlatRedBall.SpriteManager.AddLayer());
             }

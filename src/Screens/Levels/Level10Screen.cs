@@ -87,7 +87,7 @@ namespace ZenriTec.Screens.Levels
         public override void AddToManagers()
         {
             // Five layers are added before PlayerManager puts its objects on them.
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < mLayerCount; i++)
             {
                 Layers.Add(SpriteManager.AddLayer());
             }

@@ -105,7 +105,7 @@ namespace ZenriTec.Screens.Levels {
         public override void AddToManagers() {
             // Five layers are created before players are added, because the player and the barrier
             // code index into Layers.
-            for (int i = 0; i < 5; i++) {
+            for (int i = 0; i < mLayerCount; i++) {
                 Layers.Add(SpriteManager.AddLayer());
             }
             PlayerManager.Instance.AddToManagers(Layers);

@@ -230,7 +230,7 @@ namespace ZenriTec.Screens.Levels
         public override void AddToManagers()
         {
             //initialize all layers
-            for(int i = 0; i < 5; i++)
+            for(int i = 0; i < mLayerCount; i++)
                 Layers.Add(SpriteManager.AddLayer());     
 
             // The layers are created just above, before the player objects are added to them.

@@ -259,7 +259,7 @@ namespace ZenriTec.Screens.Levels
         {
             // Five sprite layers are created before PlayerManager adds its objects, since it
             // places them on these layers.
-            for (var i = 0; i < 5; ++i)
+            for (var i = 0; i < mLayerCount; ++i)
             {
                 Layers.Add(SpriteManager.AddLayer());
             }

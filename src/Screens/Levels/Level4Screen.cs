@@ -254,7 +254,7 @@ namespace ZenriTec.Screens.Levels
         {
             // Five new layers are needed before the player objects are added to the managers, and
             // those in turn must be added before the energy bar is updated.
-            for(int i = 0; i < 5; i++)
+            for(int i = 0; i < mLayerCount; i++)
                 Layers.Add(SpriteManager.AddLayer());
             PlayerManager.Instance.AddToManagers(Layers);
             // The energy bar starts at 200, the cost of the cheapest combos.

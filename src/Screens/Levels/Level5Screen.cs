@@ -167,7 +167,7 @@ namespace ZenriTec.Screens.Levels
         {
             // Five sprite layers are created before anything is added, because other objects index
             // into Layers.
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < mLayerCount; i++)
             {
                 Layers.Add(SpriteManager.AddLayer());
             }

@@ -302,7 +302,7 @@ namespace ZenriTec.Screens.Levels
         public override void AddToManagers()
         {
             // Create layers for object rendering
-            for (int i = 0; i < 5; ++i)
+            for (int i = 0; i < mLayerCount; ++i)
             {
                 Layers.Add(SpriteManager.AddLayer());
             }

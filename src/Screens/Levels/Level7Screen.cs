@@ -276,7 +276,7 @@ namespace ZenriTec.Screens.Levels
             {
                 // Five layers are created before the players are added to managers, so the layers
                 // exist when players are placed on them.
-                for (int i = 0; i < 5; i++)
+                for (int i = 0; i < mLayerCount; i++)
                     Layers.Add(SpriteManager.AddLayer());
 
                 PlayerManager.Instance.AddToManagers(Layers);

@@ -293,7 +293,7 @@ namespace ZenriTec.Screens.Levels {
         /// </summary>
         public override void AddToManagers() {
             //add layers to LayerManager
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < mLayerCount; i++)
                 Layers.Add(SpriteManager.AddLayer());
 
             // addToManagers for Playermanager

@@ -295,7 +295,7 @@ namespace ZenriTec.Screens.Levels
         {
             // Five extra sprite layers are added. The homeworld draws its shield and label on
             // index 2, so at least three layers must exist before it is added to the managers.
-            for (int i = 0; i < 5; ++i)
+            for (int i = 0; i < mLayerCount; ++i)
             {
                 Layers.Add(FlatRedBall.SpriteManager.AddLayer());
             }
