@@ -60,17 +60,17 @@ namespace ZenriTec.Screens.Windows
             SpriteManager.AddPositionedObject(this);
 
             SpriteManager.AddSprite(mFrameSprite);
-            SpriteManager.AddToLayer(mFrameSprite, layers[2]);
+            SpriteManager.AddToLayer(mFrameSprite, layers[(int)DefaultLayers.UI]);
             mFrameSprite.AttachTo(this, false);
 
             SpriteManager.AddSprite(mSelectBox);
-            SpriteManager.AddToLayer(mSelectBox, layers[2]);
+            SpriteManager.AddToLayer(mSelectBox, layers[(int)DefaultLayers.UI]);
             mSelectBox.AttachTo(this, false);
 
             // Set before the texts are attached, so the window starts hidden and every child
             // follows from there.
             Position = mHiddenPos;
-            mAwardMenuItem = TextManager.AddText("awards", layers[3]);
+            mAwardMenuItem = TextManager.AddText("awards", layers[(int)DefaultLayers.UITop]);
             mAwardMenuItem.AttachTo(this,false);
             mAwardMenuItem.RelativeY = 5;
             mAwardMenuItem.HorizontalAlignment = HorizontalAlignment.Center;
@@ -78,7 +78,7 @@ namespace ZenriTec.Screens.Windows
             mAwardMenuItem.AdjustPositionForPixelPerfectDrawing = true;
             mAwardMenuItem.SetPixelPerfectScale(SpriteManager.Camera);
             
-            mResetSpMenuItem = TextManager.AddText("reset sp progress", layers[3]);
+            mResetSpMenuItem = TextManager.AddText("reset sp progress", layers[(int)DefaultLayers.UITop]);
             mResetSpMenuItem.AttachTo(this,false);
             mResetSpMenuItem.RelativeY = 2;
             mResetSpMenuItem.HorizontalAlignment = HorizontalAlignment.Center;
@@ -86,7 +86,7 @@ namespace ZenriTec.Screens.Windows
             mResetSpMenuItem.AdjustPositionForPixelPerfectDrawing = true;
             mResetSpMenuItem.SetPixelPerfectScale(SpriteManager.Camera);
             
-            mCreditsMenuItem = TextManager.AddText("credits", layers[3]);
+            mCreditsMenuItem = TextManager.AddText("credits", layers[(int)DefaultLayers.UITop]);
             mCreditsMenuItem.AttachTo(this,false);
             mCreditsMenuItem.RelativeY = -1;
             mCreditsMenuItem.HorizontalAlignment = HorizontalAlignment.Center;

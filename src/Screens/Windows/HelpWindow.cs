@@ -68,11 +68,11 @@ namespace ZenriTec.Screens.Windows {
             SpriteManager.AddPositionedObject(this);
 
             SpriteManager.AddSprite(mFrameSprite);
-            SpriteManager.AddToLayer(mFrameSprite, layers[2]);
+            SpriteManager.AddToLayer(mFrameSprite, layers[(int)DefaultLayers.UI]);
             mFrameSprite.AttachTo(this, false);
 
             SpriteManager.AddSprite(mLeftArrow);
-            SpriteManager.AddToLayer(mLeftArrow, layers[2]);
+            SpriteManager.AddToLayer(mLeftArrow, layers[(int)DefaultLayers.UI]);
             mLeftArrow.AttachTo(this, false);
             mLeftArrow.RelativeX = -3.0f;
             mLeftArrow.RelativeY = -11.0f;
@@ -80,14 +80,14 @@ namespace ZenriTec.Screens.Windows {
             mLeftArrow.RelativeRotationZ = 3.14f;
 
             SpriteManager.AddSprite(mRightArrow);
-            SpriteManager.AddToLayer(mRightArrow, layers[2]);
+            SpriteManager.AddToLayer(mRightArrow, layers[(int)DefaultLayers.UI]);
             mRightArrow.AttachTo(this, false);
             mRightArrow.RelativeX = 3.0f;
             mRightArrow.RelativeY = -11.0f;
 
             foreach (Sprite page in mPages) {
                 SpriteManager.AddSprite(page);
-                SpriteManager.AddToLayer(page, layers[2]);
+                SpriteManager.AddToLayer(page, layers[(int)DefaultLayers.UI]);
                 // Pages hang off the frame, not the window, so they follow the frame's position.
                 page.AttachTo(mFrameSprite, false);
                 page.RelativeY = -1.8f;
