@@ -719,8 +719,8 @@ namespace ZenriTec.Screens.Levels
                     totalPlayTime += levelScore;
                 }
 
-                TimeSpan mTimerTimeSpan = TimeSpan.FromSeconds(totalPlayTime);
-                if (mTimerTimeSpan.Hours == 0 && mTimerTimeSpan.Minutes <= 50)
+                TimeSpan totalTimeSpan = TimeSpan.FromSeconds(totalPlayTime);
+                if (totalTimeSpan.Hours == 0 && totalTimeSpan.Minutes <= 50)
                 {
                     AwardmentManager.Instance.QueueAward(AwardmentId.TotalDomination);
                 }

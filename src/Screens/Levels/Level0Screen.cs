@@ -34,12 +34,12 @@ namespace ZenriTec.Screens.Levels
 
 
             PauseManager.Instance.AddPausable(mRedMoon);
-            Homeworld mPlayerWorld = new Homeworld("model\\p1", 30, 30, this.ContentManagerName, Layers)
+            Homeworld mAiWorld = new Homeworld("model\\p1", 30, 30, this.ContentManagerName, Layers)
             {
                 X = 21f,
                 YRotationVelocity = 0.02f
             };
-            PauseManager.Instance.AddPausable(mPlayerWorld);
+            PauseManager.Instance.AddPausable(mAiWorld);
             ComboBar mPlayerCB = new ComboBar(ContentManagerName, true, true, true, true, false, false, Layers)
             {
                 X = -22f,
@@ -50,7 +50,7 @@ namespace ZenriTec.Screens.Levels
 
             // The only combo is "AA" on DPad right, firing a mini rocket between the two
             // homeworlds.
-            mPlayerCB.Manager.addCombo(DPadDirection.Right, new Combo("Mini Rocket", "AA", 200, 50, ComboType.Attack, 1d, new ReflectionAction<GameScreen>(this, "ShootMissile", mRedMoon, mPlayerWorld, Objects.Game.Missiles.MissileType.MiniRocket)));
+            mPlayerCB.Manager.addCombo(DPadDirection.Right, new Combo("Mini Rocket", "AA", 200, 50, ComboType.Attack, 1d, new ReflectionAction<GameScreen>(this, "ShootMissile", mRedMoon, mAiWorld, Objects.Game.Missiles.MissileType.MiniRocket)));
 
 
             PowerButton mPlayerComboControl = new PowerButton(ContentManagerName, true, true)
@@ -83,7 +83,7 @@ namespace ZenriTec.Screens.Levels
             // The AI has every extra weapon disabled and uses the simple ship strategy.
             Player aiPlayer1 = new Player(Objects.Game.PlayerType.AI, null)
             {
-                HomePlanet = mPlayerWorld,
+                HomePlanet = mAiWorld,
                 AIBehaviour = new SimpleAI(true, 45d, false, 0d, false, 0d, false, ShipStrategy.Simple)
                 {
                     UseQBombs = false,
@@ -92,7 +92,7 @@ namespace ZenriTec.Screens.Levels
                 }
             };
 
-            mPlayerWorld.Owner = aiPlayer1;
+            mAiWorld.Owner = aiPlayer1;
             // The AI player is registered at slot 1, after player 0.
             PlayerManager.Instance.addPlayer(aiPlayer1, 1);
 
