@@ -230,13 +230,13 @@ namespace ZenriTec.Screens.Levels
         public override void AddToManagers()
         {
             //initialize all layers
-            for(int i = 0; i < 5; i++)
+            for(int i = 0; i < mLayerCount; i++)
                 Layers.Add(SpriteManager.AddLayer());     
 
             // The layers are created just above, before the player objects are added to them.
             PlayerManager.Instance.AddToManagers(Layers);
             // Relies on Initialize having already assigned CB to player 0.
-            PlayerManager.Instance.Players[0].CB.EnergyBar.Update((int)200);
+            PlayerManager.Instance.Players[0].CB.EnergyBar.Update(200);
 
             base.AddToManagers();
         }

@@ -14,9 +14,9 @@ namespace ZenriTec.Screens.Windows
     {
         /// <summary>
         /// Index of the last menu entry, not the number of entries: the three items are indexed 0
-        /// to 2, and mSelectItemOffset must hold mItemCount + 1 values.
+        /// to 2, and mSelectItemOffset must hold mLastItemIndex + 1 values.
         /// </summary>
-        const int mItemCount = 2;
+        const int mLastItemIndex = 2;
         Text mAwardMenuItem;
         Text mResetSpMenuItem;
         Text mCreditsMenuItem;
@@ -60,17 +60,17 @@ namespace ZenriTec.Screens.Windows
             SpriteManager.AddPositionedObject(this);
 
             SpriteManager.AddSprite(mFrameSprite);
-            SpriteManager.AddToLayer(mFrameSprite, layers[2]);
+            SpriteManager.AddToLayer(mFrameSprite, layers[(int)DefaultLayers.UI]);
             mFrameSprite.AttachTo(this, false);
 
             SpriteManager.AddSprite(mSelectBox);
-            SpriteManager.AddToLayer(mSelectBox, layers[2]);
+            SpriteManager.AddToLayer(mSelectBox, layers[(int)DefaultLayers.UI]);
             mSelectBox.AttachTo(this, false);
 
             // Set before the texts are attached, so the window starts hidden and every child
             // follows from there.
             Position = mHiddenPos;
-            mAwardMenuItem = TextManager.AddText("awards", layers[3]);
+            mAwardMenuItem = TextManager.AddText("awards", layers[(int)DefaultLayers.UITop]);
             mAwardMenuItem.AttachTo(this,false);
             mAwardMenuItem.RelativeY = 5;
             mAwardMenuItem.HorizontalAlignment = HorizontalAlignment.Center;
@@ -78,7 +78,7 @@ namespace ZenriTec.Screens.Windows
             mAwardMenuItem.AdjustPositionForPixelPerfectDrawing = true;
             mAwardMenuItem.SetPixelPerfectScale(SpriteManager.Camera);
             
-            mResetSpMenuItem = TextManager.AddText("reset sp progress", layers[3]);
+            mResetSpMenuItem = TextManager.AddText("reset sp progress", layers[(int)DefaultLayers.UITop]);
             mResetSpMenuItem.AttachTo(this,false);
             mResetSpMenuItem.RelativeY = 2;
             mResetSpMenuItem.HorizontalAlignment = HorizontalAlignment.Center;
@@ -86,7 +86,7 @@ namespace ZenriTec.Screens.Windows
             mResetSpMenuItem.AdjustPositionForPixelPerfectDrawing = true;
             mResetSpMenuItem.SetPixelPerfectScale(SpriteManager.Camera);
             
-            mCreditsMenuItem = TextManager.AddText("credits", layers[3]);
+            mCreditsMenuItem = TextManager.AddText("credits", layers[(int)DefaultLayers.UITop]);
             mCreditsMenuItem.AttachTo(this,false);
             mCreditsMenuItem.RelativeY = -1;
             mCreditsMenuItem.HorizontalAlignment = HorizontalAlignment.Center;
@@ -123,13 +123,13 @@ namespace ZenriTec.Screens.Windows
             {
                 // Down moves to the next entry and wraps from the last one back to 0; Up below
                 // wraps from 0 to the last one.
-                if (mSelection < mItemCount)
+                if (mSelection < mLastItemIndex)
                 {
                     ++mSelection;
                     mSelectBox.RelativeY = mSelectItemOffset[mSelection];
                     SoundManager.Instance.PlaySoundFx("step1", true);
                 }
-                else if (mSelection == mItemCount)
+                else if (mSelection == mLastItemIndex)
                 {
                     mSelection = 0;
                     mSelectBox.RelativeY = mSelectItemOffset[mSelection];
@@ -146,7 +146,7 @@ namespace ZenriTec.Screens.Windows
                 }
                 else if(mSelection == 0)
                 {
-                    mSelection = mItemCount;
+                    mSelection = mLastItemIndex;
                     mSelectBox.RelativeY = mSelectItemOffset[mSelection];
                     SoundManager.Instance.PlaySoundFx("step1", true);
                 }
