@@ -32,7 +32,7 @@ namespace ZenriTec.Objects.Game.Fleets
         /// The ship texture points up while Atan2 measures from the +X axis, so a quarter turn is
         /// taken off.
         /// </summary>
-        private const float mFaceingOffset = MathHelper.PiOver2;
+        private const float mFacingOffset = MathHelper.PiOver2;
 
         private Homeworld mHwSource;
         private Satellite mSatSource; 
@@ -101,13 +101,13 @@ namespace ZenriTec.Objects.Game.Fleets
             {
                 // If the destination is at the same position as the fleet, Normalize of a zero
                 // vector gives NaN velocity.
-                RotationZ = (float)Math.Atan2(mHwDest.Y - Y, mHwDest.X - X) - mFaceingOffset;
+                RotationZ = (float)Math.Atan2(mHwDest.Y - Y, mHwDest.X - X) - mFacingOffset;
 
                 Velocity = Vector3.Normalize(mHwDest.Position - Position)*mSpeed;
             }
             else if (mSatDest != null)
             {
-                RotationZ = (float)Math.Atan2(mSatDest.Y - Y, mSatDest.X - X) - mFaceingOffset;
+                RotationZ = (float)Math.Atan2(mSatDest.Y - Y, mSatDest.X - X) - mFacingOffset;
 
                 Velocity = Vector3.Normalize(mSatDest.Position - Position)*mSpeed;
             }
@@ -250,12 +250,12 @@ namespace ZenriTec.Objects.Game.Fleets
         {
             if (mHwDest != null)
             {
-                RotationZ = (float)Math.Atan2(mHwDest.Y - Y, mHwDest.X - X) - mFaceingOffset;
+                RotationZ = (float)Math.Atan2(mHwDest.Y - Y, mHwDest.X - X) - mFacingOffset;
                 Velocity = Vector3.Normalize(mHwDest.Position - Position) * mSpeed;
             }
             else if (mSatDest != null)
             {
-                RotationZ = (float)Math.Atan2(mSatDest.Y - Y, mSatDest.X - X) - mFaceingOffset;
+                RotationZ = (float)Math.Atan2(mSatDest.Y - Y, mSatDest.X - X) - mFacingOffset;
                 Velocity = Vector3.Normalize(mSatDest.Position - Position) * mSpeed;
             }
         }

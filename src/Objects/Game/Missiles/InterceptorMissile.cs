@@ -128,7 +128,7 @@ namespace ZenriTec.Objects.Game.Missiles {
         public override void UpdateDirection() {
             // Once a fleet is chosen it is followed until FleetTarget is cleared from outside.
             if (mFleetTarget != null) {
-                RotationZ = (float)System.Math.Atan2(mFleetTarget.Y - Y, mFleetTarget.X - X) - mFaceingOffset;
+                RotationZ = (float)System.Math.Atan2(mFleetTarget.Y - Y, mFleetTarget.X - X) - mFacingOffset;
                 Velocity = Vector3.Normalize(mFleetTarget.Position - Position) * mBaseSpeed;
             }
             else{
@@ -146,13 +146,13 @@ namespace ZenriTec.Objects.Game.Missiles {
                 }
                 if (target != null) {
                     mFleetTarget = target;
-                    RotationZ = (float)System.Math.Atan2(mFleetTarget.Y - Y, mFleetTarget.X - X) - mFaceingOffset;
+                    RotationZ = (float)System.Math.Atan2(mFleetTarget.Y - Y, mFleetTarget.X - X) - mFacingOffset;
                     Velocity = Vector3.Normalize(mFleetTarget.Position - Position) * mBaseSpeed;
                     return;
                 }
                 // With no fleet in range the missile heads for its homeworld target and searches
                 // again next frame.
-                RotationZ = (float)System.Math.Atan2(mTarget.Y - Y, mTarget.X - X) - mFaceingOffset;
+                RotationZ = (float)System.Math.Atan2(mTarget.Y - Y, mTarget.X - X) - mFacingOffset;
                 Velocity = Vector3.Normalize(mTarget.Position - Position) * mBaseSpeed;
             }
         }

@@ -21,7 +21,7 @@ namespace ZenriTec.Objects.Game.Missiles {
         /// <summary>
         /// Sprites point along +Y while Atan2 measures from +X, so a quarter turn is subtracted.
         /// </summary>
-        protected const float mFaceingOffset = MathHelper.PiOver2;
+        protected const float mFacingOffset = MathHelper.PiOver2;
 
         protected readonly Circle mCollisionShape;
 
@@ -60,7 +60,7 @@ namespace ZenriTec.Objects.Game.Missiles {
             if (mTarget != null) {
                 // Same aim as UpdateDirection; needs the origin position set first so the angle is
                 // taken from the launch point.
-                RotationZ = (float)Math.Atan2(mTarget.Y - Y, mTarget.X - X) - mFaceingOffset;
+                RotationZ = (float)Math.Atan2(mTarget.Y - Y, mTarget.X - X) - mFacingOffset;
                 // Normalize of a zero vector gives NaN, so origin and target must not share a
                 // position.
                 Velocity = Vector3.Normalize(mTarget.Position - Position) * mBaseSpeed;
@@ -92,7 +92,7 @@ namespace ZenriTec.Objects.Game.Missiles {
         /// </summary>
         public virtual void UpdateDirection() {
             if (mTarget != null) {
-                RotationZ = (float)Math.Atan2(mTarget.Y - Y, mTarget.X - X) - mFaceingOffset;
+                RotationZ = (float)Math.Atan2(mTarget.Y - Y, mTarget.X - X) - mFacingOffset;
                 Velocity = Vector3.Normalize(mTarget.Position - Position) * mBaseSpeed;
             }
         }
