@@ -57,7 +57,7 @@ namespace ZenriTec.Objects.Game
         /// <summary>
         /// Both sprites go on layers[1], so the list needs at least two layers.
         /// </summary>
-        public new void AddToManagers(System.Collections.Generic.List<Layer> layers)
+        public void AddToManagers(System.Collections.Generic.List<Layer> layers)
         {
             SpriteManager.AddPositionedObject(this);
 
@@ -79,7 +79,7 @@ namespace ZenriTec.Objects.Game
             mOffSprite.ScaleY = 0.5f * mOffSprite.Texture.Height / SpriteManager.Camera.PixelsPerUnitAt(mOffSprite.Z) * scale;
         }
 
-        public new void Destroy()
+        public void Destroy()
         {
             SpriteManager.RemoveSprite(mOnSprite);
             SpriteManager.RemoveSprite(mOffSprite);
