@@ -121,7 +121,7 @@ namespace ZenriTec.Objects.Game {
             mCurrent += delta;
             // The value is kept within [0, mMax], and the clamped value is what gets returned. The
             // tech level-up check in SchmokManager relies on this.
-            mCurrent = (int)MathHelper.Clamp(mCurrent, 0, mMax);
+            mCurrent = MathHelper.Clamp(mCurrent, 0, mMax);
             mFullBar.ScaleX = 0.5f * (mCurrent * ((float)mWidth / mMax)) / SpriteManager.Camera.PixelsPerUnitAt(mFullBar.Z);
             // Same left-edge pinning as in the constructor, using the cached half width.
             mFullBar.RelativeX = mFullBar.ScaleX - mFullScale;
