@@ -80,7 +80,7 @@ namespace ZenriTec.Objects.ComboSystem
 		public ComboBar(string contentManagerName, bool visible, bool buttonSounds, bool comboSounds, 
 			bool energyBarVisible, bool techBarVisible, bool techLevelVisible, List<Layer> layers)
 		{
-			global::ZenriTec.Objects.Base.PauseManager.Instance.AddPausable(this);
+			PauseManager.Instance.AddPausable(this);
 
 			mLayers = layers;
 			
@@ -339,7 +339,7 @@ namespace ZenriTec.Objects.ComboSystem
 				button.Detach();
 				ButtonFactory.Instance.recycleButton(button);
 			}
-			global::ZenriTec.Objects.Base.PauseManager.Instance.RemovePausable(this);
+			PauseManager.Instance.RemovePausable(this);
 		}
 		public void ResetInputBar()
 		{

@@ -175,7 +175,7 @@ namespace ZenriTec.Objects.Game.Fleets
             mShipCountLabel.SetPixelPerfectScale(SpriteManager.Camera);
             mShipCountLabel.DisplayText = mShipCount.ToString();
             mShipCountLabel.HorizontalAlignment = HorizontalAlignment.Center;
-            mShipCountLabel.Font = global::ZenriTec.Objects.Font.FontManager.Instance.getFont(FontType.RepublikaSmall);
+            mShipCountLabel.Font = FontManager.Instance.getFont(FontType.RepublikaSmall);
             mShipCountLabel.SetColor(1, 1, 1);
             mShipCountLabel.RelativeY = -1;
 
