@@ -371,7 +371,7 @@ namespace ZenriTec.Objects.Game.AI
 				}
 			}
 
-			var sqrDist = 0.0;
+			var minDist = 0.0;
 			if (enemySatellites.Count > 0) {
 				var first = true;
 
@@ -389,15 +389,15 @@ namespace ZenriTec.Objects.Game.AI
 					if (first) 
 					{
 						first = false;
-						sqrDist = Math.Sqrt (diffX * diffX + diffY * diffY);
+						minDist = Math.Sqrt (diffX * diffX + diffY * diffY);
 						destSat = sat;
 						destination = null;
 
 					} else {
 						var compDist = Math.Sqrt (diffX * diffX + diffY * diffY);
 
-						if (compDist < sqrDist) {
-							sqrDist = compDist;
+						if (compDist < minDist) {
+							minDist = compDist;
 							destSat = sat;
 						}
 					}

@@ -113,18 +113,18 @@ namespace ZenriTec.Objects.Game.FX
 
             //update items
             mFlyTextsToRemove.Clear();
-            foreach (FlyText fanimation in mActiveFlyTexts)
+            foreach (FlyText flyText in mActiveFlyTexts)
             {
-                if (fanimation.isDead())
+                if (flyText.isDead())
                 {
-                    recycleFlyText(fanimation);
-                    mFlyTextsToRemove.Add(fanimation);
+                    recycleFlyText(flyText);
+                    mFlyTextsToRemove.Add(flyText);
                 }
             }
             //remove recycled items
-            foreach (FlyText fanimation in mFlyTextsToRemove)
+            foreach (FlyText flyText in mFlyTextsToRemove)
             {
-                mActiveFlyTexts.Remove(fanimation);
+                mActiveFlyTexts.Remove(flyText);
             }
         }
 
@@ -144,10 +144,10 @@ namespace ZenriTec.Objects.Game.FX
             mActiveExplosions.Clear();
 
             //clean fly texts
-            foreach (FlyText fanimation in mActiveFlyTexts)
+            foreach (FlyText flyText in mActiveFlyTexts)
             {
-                mFlyTextPool.MakeUnused(fanimation);
-                fanimation.RemoveFromManagers();
+                mFlyTextPool.MakeUnused(flyText);
+                flyText.RemoveFromManagers();
             }
             mFlyTextPool.Clear();
             mActiveFlyTexts.Clear();

@@ -138,7 +138,7 @@ namespace ZenriTec.Objects.Game.Satellites
 
             // The count from before the battle is kept so the explosion below plays only if the
             // satellite actually held ships.
-            int tmp = mCurrentShipCount;
+            int previousShipCount = mCurrentShipCount;
             int diff = mCurrentShipCount - f.ShipCount;
 
             //we won the battle fully
@@ -192,7 +192,7 @@ namespace ZenriTec.Objects.Game.Satellites
                 UpdateShipCount(-f.ShipCount);
 
             // The explosion is skipped when an empty satellite is taken.
-            if (tmp > 0)
+            if (previousShipCount > 0)
                 FXManager.Instance.AddExplosion(ExplosionType.SmallSprite, f.Position);
         }
 
