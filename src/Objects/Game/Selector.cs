@@ -107,8 +107,8 @@ namespace ZenriTec.Objects.Game
 
             mSourceSelector = new Sprite();
             var chain = new AnimationChain();
-            float tempCoodRow = 0;
-            int tempCoodCol = 0;
+            float coordRow = 0;
+            int coordCol = 0;
             // Builds 97 frames cut from a 10 x 10 grid of 0.1-wide texture cells, filled row by
             // row. For example, frame 23 maps to top 0.2 and left 0.3, and the last frame, 96,
             // maps to top 0.9 and left 0.6.
@@ -120,16 +120,16 @@ namespace ZenriTec.Objects.Game
                 // the first row starts at 0.
                 if (i > 0 && i % 10 == 0)
                 {
-                    tempCoodRow += 0.1f;
-                    tempCoodCol = 0;
+                    coordRow += 0.1f;
+                    coordCol = 0;
                 }
 
-                chain[i].TopCoordinate = tempCoodRow;
-                chain[i].BottomCoordinate = tempCoodRow + 0.1f;
-                chain[i].LeftCoordinate = tempCoodCol * 0.1f;
+                chain[i].TopCoordinate = coordRow;
+                chain[i].BottomCoordinate = coordRow + 0.1f;
+                chain[i].LeftCoordinate = coordCol * 0.1f;
                 chain[i].RightCoordinate = chain[i].LeftCoordinate + 0.1f;
 
-                tempCoodCol++;
+                coordCol++;
             }
 
             mSourceSelector.SetAnimationChain(chain);
@@ -154,8 +154,8 @@ namespace ZenriTec.Objects.Game
 
             mDestinationSelector = new Sprite();
             chain = new AnimationChain();
-            tempCoodRow = 0;
-            tempCoodCol = 0;
+            coordRow = 0;
+            coordCol = 0;
             // Same 97-frame grid as the source selector, tinted green and drawn slightly smaller
             // so both markers can show on one object.
             for (var i = 0; i < 97; i++)
@@ -164,16 +164,16 @@ namespace ZenriTec.Objects.Game
 
                 if (i > 0 && i % 10 == 0)
                 {
-                    tempCoodRow += 0.1f;
-                    tempCoodCol = 0;
+                    coordRow += 0.1f;
+                    coordCol = 0;
                 }
 
-                chain[i].TopCoordinate = tempCoodRow;
-                chain[i].BottomCoordinate = tempCoodRow + 0.1f;
-                chain[i].LeftCoordinate = tempCoodCol * 0.1f;
+                chain[i].TopCoordinate = coordRow;
+                chain[i].BottomCoordinate = coordRow + 0.1f;
+                chain[i].LeftCoordinate = coordCol * 0.1f;
                 chain[i].RightCoordinate = chain[i].LeftCoordinate + 0.1f;
 
-                tempCoodCol++;
+                coordCol++;
             }
 
             mDestinationSelector.SetAnimationChain(chain);
@@ -192,8 +192,8 @@ namespace ZenriTec.Objects.Game
 
             mSelectorCursor = new Sprite();
             chain = new AnimationChain();
-            tempCoodRow = 0;
-            tempCoodCol = 0;
+            coordRow = 0;
+            coordCol = 0;
             // Same 97-frame grid again, used for the free-moving cursor.
             for (var i = 0; i < 97; i++)
             {
@@ -201,16 +201,16 @@ namespace ZenriTec.Objects.Game
 
                 if (i > 0 && i % 10 == 0)
                 {
-                    tempCoodRow += 0.1f;
-                    tempCoodCol = 0;
+                    coordRow += 0.1f;
+                    coordCol = 0;
                 }
 
-                chain[i].TopCoordinate = tempCoodRow;
-                chain[i].BottomCoordinate = tempCoodRow + 0.1f;
-                chain[i].LeftCoordinate = tempCoodCol * 0.1f;
+                chain[i].TopCoordinate = coordRow;
+                chain[i].BottomCoordinate = coordRow + 0.1f;
+                chain[i].LeftCoordinate = coordCol * 0.1f;
                 chain[i].RightCoordinate = chain[i].LeftCoordinate + 0.1f;
 
-                tempCoodCol++;
+                coordCol++;
             }
 
             mSelectorCursor.SetAnimationChain(chain);
@@ -327,18 +327,18 @@ namespace ZenriTec.Objects.Game
                     mSatellites.Clear();
                     if (mMpMode)
                     {
-                        foreach (var temp in ((MpGameScreen) ScreenManager.CurrentScreen).Satellites)
+                        foreach (var sat in ((MpGameScreen) ScreenManager.CurrentScreen).Satellites)
                         {
-                            if (temp.Owner == mOwner)
-                                mSatellites.Add(temp);
+                            if (sat.Owner == mOwner)
+                                mSatellites.Add(sat);
                         }
                     }
                     else
                     {
-                        foreach (var temp in ((GameScreen) ScreenManager.CurrentScreen).Satellites)
+                        foreach (var sat in ((GameScreen) ScreenManager.CurrentScreen).Satellites)
                         {
-                            if (temp.Owner == mOwner)
-                                mSatellites.Add(temp);
+                            if (sat.Owner == mOwner)
+                                mSatellites.Add(sat);
                         }
 
                     }
@@ -348,16 +348,16 @@ namespace ZenriTec.Objects.Game
                     if (mSatellites.Count == 0)
                         return;
 
-                    foreach (var temp in mSatellites)
+                    foreach (var sat in mSatellites)
                     {
-                        if (!mCursorCollisionShape.CollideAgainst(temp.CollisionShape)) continue;
+                        if (!mCursorCollisionShape.CollideAgainst(sat.CollisionShape)) continue;
                         // Owned satellites with no ships are skipped, so the loop can still pick
                         // another overlapping satellite that has ships.
-                        if (temp.CurrentShipCount <= 0)continue;
+                        if (sat.CurrentShipCount <= 0)continue;
                         mCurrentHwSource = null;
-                        mCurrentSatSource = temp;
-                        mSourceSelector.X = temp.X;
-                        mSourceSelector.Y = temp.Y;
+                        mCurrentSatSource = sat;
+                        mSourceSelector.X = sat.X;
+                        mSourceSelector.Y = sat.Y;
                         // SwitchMode flips into destination selection here. The return stops the
                         // loop after the first hit.
                         SwitchMode();
@@ -373,16 +373,16 @@ namespace ZenriTec.Objects.Game
 
                 // Picks the opponent's home planet. This relies on exactly two players at indexes
                 // 0 and 1.
-                var temp = (mOwner == PlayerManager.Instance.Players[0]) ? PlayerManager.Instance.Players[1].HomePlanet : PlayerManager.Instance.Players[0].HomePlanet;
+                var opponentHomePlanet = (mOwner == PlayerManager.Instance.Players[0]) ? PlayerManager.Instance.Players[1].HomePlanet : PlayerManager.Instance.Players[0].HomePlanet;
 
                 // A home planet can only be a destination when the source is not the owner's own
                 // home planet. The opponent's planet is tested before the owner's.
-                if (mCurrentHwSource != mOwner.HomePlanet && mCursorCollisionShape.CollideAgainst(temp.CollisionShape))
+                if (mCurrentHwSource != mOwner.HomePlanet && mCursorCollisionShape.CollideAgainst(opponentHomePlanet.CollisionShape))
                 {
-                    mCurrentHwDest = temp;
+                    mCurrentHwDest = opponentHomePlanet;
                     mCurrentSatDest = null;
-                    mDestinationSelector.X = temp.X;
-                    mDestinationSelector.Y = temp.Y;
+                    mDestinationSelector.X = opponentHomePlanet.X;
+                    mDestinationSelector.Y = opponentHomePlanet.Y;
                     SwitchMode();
                 }
                 else if (mCurrentHwSource != mOwner.HomePlanet && mCursorCollisionShape.CollideAgainst(mOwner.HomePlanet.CollisionShape))
@@ -398,25 +398,25 @@ namespace ZenriTec.Objects.Game
                     mSatellites.Clear();
                     if (mMpMode)
                     {
-                        foreach (var temp2 in ((MpGameScreen)ScreenManager.CurrentScreen).Satellites)
+                        foreach (var sat in ((MpGameScreen)ScreenManager.CurrentScreen).Satellites)
                         {
                             // When the source is a home planet every satellite is a candidate.
                             // Otherwise the source satellite is excluded, so a fleet cannot target
                             // its own origin.
                             if (mCurrentHwSource != null)
-                                mSatellites.Add(temp2);
-                            else if (temp2 != mCurrentSatSource)
-                                mSatellites.Add(temp2);
+                                mSatellites.Add(sat);
+                            else if (sat != mCurrentSatSource)
+                                mSatellites.Add(sat);
                         }
                     }
                     else
                     {
-                        foreach (var temp2 in ((GameScreen)ScreenManager.CurrentScreen).Satellites)
+                        foreach (var sat in ((GameScreen)ScreenManager.CurrentScreen).Satellites)
                         {
                             if (mCurrentHwSource != null)
-                                mSatellites.Add(temp2);
-                            else if (temp2 != mCurrentSatSource)
-                                mSatellites.Add(temp2);
+                                mSatellites.Add(sat);
+                            else if (sat != mCurrentSatSource)
+                                mSatellites.Add(sat);
                         }
                     }
 
@@ -424,13 +424,13 @@ namespace ZenriTec.Objects.Game
                     if (mSatellites.Count == 0)
                         return;
 
-                    foreach (var temp2 in mSatellites)
+                    foreach (var sat in mSatellites)
                     {
-                        if (!mCursorCollisionShape.CollideAgainst(temp2.CollisionShape)) continue;
+                        if (!mCursorCollisionShape.CollideAgainst(sat.CollisionShape)) continue;
                         mCurrentHwDest = null;
-                        mCurrentSatDest = temp2;
-                        mDestinationSelector.X = temp2.X;
-                        mDestinationSelector.Y = temp2.Y;
+                        mCurrentSatDest = sat;
+                        mDestinationSelector.X = sat.X;
+                        mDestinationSelector.Y = sat.Y;
                         // Confirming a destination calls SwitchMode, which sends the fleet and
                         // returns to source selection.
                         SwitchMode();
@@ -503,18 +503,18 @@ namespace ZenriTec.Objects.Game
                 mSatellites.Clear();
                 if (mMpMode)
                 {
-                    foreach (var temp in ((MpGameScreen)ScreenManager.CurrentScreen).Satellites)
+                    foreach (var sat in ((MpGameScreen)ScreenManager.CurrentScreen).Satellites)
                     {
-                        if (temp.Owner == mOwner)
-                            mSatellites.Add(temp);
+                        if (sat.Owner == mOwner)
+                            mSatellites.Add(sat);
                     }
                 }
                 else
                 {
-                    foreach (var temp in ((GameScreen)ScreenManager.CurrentScreen).Satellites)
+                    foreach (var sat in ((GameScreen)ScreenManager.CurrentScreen).Satellites)
                     {
-                        if (temp.Owner == mOwner)
-                            mSatellites.Add(temp);
+                        if (sat.Owner == mOwner)
+                            mSatellites.Add(sat);
                     }
 
                 }
@@ -556,18 +556,18 @@ namespace ZenriTec.Objects.Game
                 mSatellites.Clear();
                 if (mMpMode)
                 {
-                    foreach (var temp in ((MpGameScreen)ScreenManager.CurrentScreen).Satellites)
+                    foreach (var sat in ((MpGameScreen)ScreenManager.CurrentScreen).Satellites)
                     {
-                        if (temp != mCurrentSatSource)
-                            mSatellites.Add(temp);
+                        if (sat != mCurrentSatSource)
+                            mSatellites.Add(sat);
                     }
                 }
                 else
                 {
-                    foreach (var temp in ((GameScreen)ScreenManager.CurrentScreen).Satellites)
+                    foreach (var sat in ((GameScreen)ScreenManager.CurrentScreen).Satellites)
                     {
-                        if (temp != mCurrentSatSource)
-                            mSatellites.Add(temp);
+                        if (sat != mCurrentSatSource)
+                            mSatellites.Add(sat);
                     }
                 }
 
@@ -576,10 +576,10 @@ namespace ZenriTec.Objects.Game
                 if (mSatellites.Count == 0)
                 {
                     mCurrentSatelliteIndex = -1;
-                    var temp = (mOwner == PlayerManager.Instance.Players[0]) ? PlayerManager.Instance.Players[1].HomePlanet : PlayerManager.Instance.Players[0].HomePlanet;
-                    mDestinationSelector.X = temp.X;
-                    mDestinationSelector.Y = temp.Y;
-                    mCurrentHwDest = temp;
+                    var opponentHomePlanet = (mOwner == PlayerManager.Instance.Players[0]) ? PlayerManager.Instance.Players[1].HomePlanet : PlayerManager.Instance.Players[0].HomePlanet;
+                    mDestinationSelector.X = opponentHomePlanet.X;
+                    mDestinationSelector.Y = opponentHomePlanet.Y;
+                    mCurrentHwDest = opponentHomePlanet;
                     mCurrentSatDest = null;
                 }
                 else
@@ -588,10 +588,10 @@ namespace ZenriTec.Objects.Game
                     if (mCurrentSatelliteIndex > (mSatellites.Count - 1))
                     {
                         mCurrentSatelliteIndex = -1;
-                        var temp = (mOwner == PlayerManager.Instance.Players[0]) ? PlayerManager.Instance.Players[1].HomePlanet : PlayerManager.Instance.Players[0].HomePlanet;
-                        mDestinationSelector.X = temp.X;
-                        mDestinationSelector.Y = temp.Y;
-                        mCurrentHwDest = temp;
+                        var opponentHomePlanet = (mOwner == PlayerManager.Instance.Players[0]) ? PlayerManager.Instance.Players[1].HomePlanet : PlayerManager.Instance.Players[0].HomePlanet;
+                        mDestinationSelector.X = opponentHomePlanet.X;
+                        mDestinationSelector.Y = opponentHomePlanet.Y;
+                        mCurrentHwDest = opponentHomePlanet;
                         mCurrentSatDest = null;
                     }
                     else
@@ -625,18 +625,18 @@ namespace ZenriTec.Objects.Game
                 mSatellites.Clear();
                 if (mMpMode)
                 {
-                    foreach (var temp in ((MpGameScreen)ScreenManager.CurrentScreen).Satellites)
+                    foreach (var sat in ((MpGameScreen)ScreenManager.CurrentScreen).Satellites)
                     {
-                        if (temp.Owner == mOwner)
-                            mSatellites.Add(temp);
+                        if (sat.Owner == mOwner)
+                            mSatellites.Add(sat);
                     }
                 }
                 else
                 {
-                    foreach (var temp in ((GameScreen)ScreenManager.CurrentScreen).Satellites)
+                    foreach (var sat in ((GameScreen)ScreenManager.CurrentScreen).Satellites)
                     {
-                        if (temp.Owner == mOwner)
-                            mSatellites.Add(temp);
+                        if (sat.Owner == mOwner)
+                            mSatellites.Add(sat);
                     }
 
                 }
@@ -689,28 +689,28 @@ namespace ZenriTec.Objects.Game
                 mSatellites.Clear();
                 if (mMpMode)
                 {
-                    foreach (var temp in ((MpGameScreen)ScreenManager.CurrentScreen).Satellites)
+                    foreach (var sat in ((MpGameScreen)ScreenManager.CurrentScreen).Satellites)
                     {
-                        if (temp != mCurrentSatSource)
-                            mSatellites.Add(temp);
+                        if (sat != mCurrentSatSource)
+                            mSatellites.Add(sat);
                     }
                 }
                 else
                 {
-                    foreach (var temp in ((GameScreen)ScreenManager.CurrentScreen).Satellites)
+                    foreach (var sat in ((GameScreen)ScreenManager.CurrentScreen).Satellites)
                     {
-                        if (temp != mCurrentSatSource)
-                            mSatellites.Add(temp);
+                        if (sat != mCurrentSatSource)
+                            mSatellites.Add(sat);
                     }
                 }
 
                 if (mSatellites.Count == 0)
                 {
                     mCurrentSatelliteIndex = -1;
-                    var temp = (mOwner == PlayerManager.Instance.Players[0]) ? PlayerManager.Instance.Players[1].HomePlanet : PlayerManager.Instance.Players[0].HomePlanet;
-                    mDestinationSelector.X = temp.X;
-                    mDestinationSelector.Y = temp.Y;
-                    mCurrentHwDest = temp;
+                    var opponentHomePlanet = (mOwner == PlayerManager.Instance.Players[0]) ? PlayerManager.Instance.Players[1].HomePlanet : PlayerManager.Instance.Players[0].HomePlanet;
+                    mDestinationSelector.X = opponentHomePlanet.X;
+                    mDestinationSelector.Y = opponentHomePlanet.Y;
+                    mCurrentHwDest = opponentHomePlanet;
                     mCurrentSatDest = null;
                 }
                 else
@@ -728,10 +728,10 @@ namespace ZenriTec.Objects.Game
                     }
                     else if (mCurrentSatelliteIndex == -1)
                     {
-                        var temp = (mOwner == PlayerManager.Instance.Players[0]) ? PlayerManager.Instance.Players[1].HomePlanet : PlayerManager.Instance.Players[0].HomePlanet;
-                        mDestinationSelector.X = temp.X;
-                        mDestinationSelector.Y = temp.Y;
-                        mCurrentHwDest = temp;
+                        var opponentHomePlanet = (mOwner == PlayerManager.Instance.Players[0]) ? PlayerManager.Instance.Players[1].HomePlanet : PlayerManager.Instance.Players[0].HomePlanet;
+                        mDestinationSelector.X = opponentHomePlanet.X;
+                        mDestinationSelector.Y = opponentHomePlanet.Y;
+                        mCurrentHwDest = opponentHomePlanet;
                         mCurrentSatDest = null;
                     }
                     else if (mCurrentSatelliteIndex >= 0 && mCurrentSatelliteIndex <= (mSatellites.Count - 1))
@@ -854,18 +854,18 @@ namespace ZenriTec.Objects.Game
                 mSatellites.Clear();
                 if (mMpMode)
                 {
-                    foreach (var temp in ((MpGameScreen)ScreenManager.CurrentScreen).Satellites)
+                    foreach (var sat in ((MpGameScreen)ScreenManager.CurrentScreen).Satellites)
                     {
-                        if (temp.Owner == mOwner)
-                            mSatellites.Add(temp);
+                        if (sat.Owner == mOwner)
+                            mSatellites.Add(sat);
                     }
                 }
                 else
                 {
-                    foreach (var temp in ((GameScreen)ScreenManager.CurrentScreen).Satellites)
+                    foreach (var sat in ((GameScreen)ScreenManager.CurrentScreen).Satellites)
                     {
-                        if (temp.Owner == mOwner)
-                            mSatellites.Add(temp);
+                        if (sat.Owner == mOwner)
+                            mSatellites.Add(sat);
                     }
 
                 }
@@ -931,28 +931,28 @@ namespace ZenriTec.Objects.Game
             mSatellites.Clear();
             if (mMpMode)
             {
-                foreach (var temp in ((MpGameScreen)ScreenManager.CurrentScreen).Satellites)
+                foreach (var sat in ((MpGameScreen)ScreenManager.CurrentScreen).Satellites)
                 {
-                    if (temp != mCurrentSatSource)
-                        mSatellites.Add(temp);
+                    if (sat != mCurrentSatSource)
+                        mSatellites.Add(sat);
                 }
             }
             else
             {
-                foreach (var temp in ((GameScreen)ScreenManager.CurrentScreen).Satellites)
+                foreach (var sat in ((GameScreen)ScreenManager.CurrentScreen).Satellites)
                 {
-                    if (temp != mCurrentSatSource)
-                        mSatellites.Add(temp);
+                    if (sat != mCurrentSatSource)
+                        mSatellites.Add(sat);
                 }
             }
 
             if (mSatellites.Count == 0)
             {
                 mCurrentSatelliteIndex = -1;
-                var temp = (mOwner == PlayerManager.Instance.Players[0]) ? PlayerManager.Instance.Players[1].HomePlanet : PlayerManager.Instance.Players[0].HomePlanet;
-                mDestinationSelector.X = temp.X;
-                mDestinationSelector.Y = temp.Y;
-                mCurrentHwDest = temp;
+                var opponentHomePlanet = (mOwner == PlayerManager.Instance.Players[0]) ? PlayerManager.Instance.Players[1].HomePlanet : PlayerManager.Instance.Players[0].HomePlanet;
+                mDestinationSelector.X = opponentHomePlanet.X;
+                mDestinationSelector.Y = opponentHomePlanet.Y;
+                mCurrentHwDest = opponentHomePlanet;
                 mCurrentSatDest = null;
             }
             else
