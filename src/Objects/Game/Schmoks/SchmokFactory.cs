@@ -117,7 +117,7 @@ namespace ZenriTec.Objects.Game.Schmoks
         {
             // Every button sprite of every pooled sequence goes back to the ButtonFactory before
             // the pools are dropped. After this, Init must run again before requests.
-            foreach (var btn in mSchmokPool.SelectMany(kvp => kvp.Value.Poolables, (kvp, s) => new {kvp, s}).SelectMany(entry => entry.s.BtnSprites, (entry, b) => b))
+            foreach (var btn in mSchmokPool.SelectMany(kvp => kvp.Value.Poolables).SelectMany(s => s.BtnSprites))
             {
                 ButtonFactory.Instance.recycleButton(btn);
             }
