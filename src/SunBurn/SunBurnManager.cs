@@ -189,7 +189,7 @@ namespace ZenriTec.SunBurn
 			mSceneInterface = new SceneInterface(gdm);
 			// Passing true builds the deferred managers, which the DeferredRenderManager check
 			// below depends on.
-			mSceneInterface.CreateDefaultManagers(mRendererType == SunburnRenderer.Forward ? false : true);
+			mSceneInterface.CreateDefaultManagers(mRendererType != SunburnRenderer.Forward);
 
 			mSpriteManager = new SynapseGaming.LightingSystem.Rendering.SpriteManager(Gdm);
 			mSceneInterface.AddManager(mSpriteManager);
