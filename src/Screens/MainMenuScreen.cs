@@ -441,11 +441,11 @@ namespace ZenriTec.Screens
             mScreenState = (PlayerManager.Instance.Players[0] == null) ? ScreenState.WaitForController : ScreenState.Running;
             // Visibility follows the state worked out just above, because the sprites were built
             // by Initialize(bool) before a player was known.
-            mPressStartSprite.Visible = (mScreenState == ScreenState.WaitForController) ? true : false;
+            mPressStartSprite.Visible = mScreenState == ScreenState.WaitForController;
             // This sets only the closed-menu banner. ToggleMainMenu at the end switches to
             // trialBox2 when it opens the menu.
             mTrialBoxSprite.Visible = Guide.IsTrialMode && mScreenState == ScreenState.Running;
-            mPowerButton.Visible = (mScreenState == ScreenState.Running) ? true : false;
+            mPowerButton.Visible = mScreenState == ScreenState.Running;
 
 			// Check if player needs to login
             if (mScreenState == ScreenState.Running)
