@@ -89,57 +89,57 @@ namespace ZenriTec.Awardments
 
         /// <summary>
         /// Only ever sets flags to true, so a bit cleared in the mask leaves an awardment that was
-        /// already unlocked still unlocked. The bits here must stay in step with the
-        /// AwardmentId values that Unlock ORs into the mask.
+        /// already unlocked still unlocked. Each bit is the AwardmentId value that Unlock ORs into
+        /// the mask.
         /// </summary>
         public void UpdateAwardmentStates()
         {
-            if ((mAwardmentMask & (int)AwardmentId.ApprenticeCollector) == (int)AwardmentId.ApprenticeCollector && this.Awardments.ContainsKey(AwardmentId.ApprenticeCollector))
+            if ((mAwardmentMask & (int)AwardmentId.ApprenticeCollector) != 0 && this.Awardments.ContainsKey(AwardmentId.ApprenticeCollector))
             {
                 this.Awardments[AwardmentId.ApprenticeCollector].Unlocked = true;
             }
 
-            if ((mAwardmentMask & (int)AwardmentId.AdvancedCollector) == (int)AwardmentId.AdvancedCollector && this.Awardments.ContainsKey(AwardmentId.AdvancedCollector))
+            if ((mAwardmentMask & (int)AwardmentId.AdvancedCollector) != 0 && this.Awardments.ContainsKey(AwardmentId.AdvancedCollector))
             {
                 this.Awardments[AwardmentId.AdvancedCollector].Unlocked = true;
             }
 
-            if ((mAwardmentMask & (int)AwardmentId.MasterCollector) == (int)AwardmentId.MasterCollector && this.Awardments.ContainsKey(AwardmentId.MasterCollector))
+            if ((mAwardmentMask & (int)AwardmentId.MasterCollector) != 0 && this.Awardments.ContainsKey(AwardmentId.MasterCollector))
             {
                 this.Awardments[AwardmentId.MasterCollector].Unlocked = true;
             }
 
-            if ((mAwardmentMask & (int)AwardmentId.Domination) == (int)AwardmentId.Domination && this.Awardments.ContainsKey(AwardmentId.Domination))
+            if ((mAwardmentMask & (int)AwardmentId.Domination) != 0 && this.Awardments.ContainsKey(AwardmentId.Domination))
             {
                 this.Awardments[AwardmentId.Domination].Unlocked = true;
             }
 
-            if ((mAwardmentMask & (int)AwardmentId.TotalDomination) == (int)AwardmentId.TotalDomination && this.Awardments.ContainsKey(AwardmentId.TotalDomination))
+            if ((mAwardmentMask & (int)AwardmentId.TotalDomination) != 0 && this.Awardments.ContainsKey(AwardmentId.TotalDomination))
             {
                 this.Awardments[AwardmentId.TotalDomination].Unlocked = true;
             }
 
-            if ((mAwardmentMask & (int)AwardmentId.RearAdmiral) == (int)AwardmentId.RearAdmiral && this.Awardments.ContainsKey(AwardmentId.RearAdmiral))
+            if ((mAwardmentMask & (int)AwardmentId.RearAdmiral) != 0 && this.Awardments.ContainsKey(AwardmentId.RearAdmiral))
             {
                 this.Awardments[AwardmentId.RearAdmiral].Unlocked = true;
             }
 
-            if ((mAwardmentMask & (int)AwardmentId.UMadBro) == (int)AwardmentId.UMadBro && this.Awardments.ContainsKey(AwardmentId.UMadBro))
+            if ((mAwardmentMask & (int)AwardmentId.UMadBro) != 0 && this.Awardments.ContainsKey(AwardmentId.UMadBro))
             {
                 this.Awardments[AwardmentId.UMadBro].Unlocked = true;
             }
 
-            if ((mAwardmentMask & (int)AwardmentId.Oversupply) == (int)AwardmentId.Oversupply && this.Awardments.ContainsKey(AwardmentId.Oversupply))
+            if ((mAwardmentMask & (int)AwardmentId.Oversupply) != 0 && this.Awardments.ContainsKey(AwardmentId.Oversupply))
             {
                 this.Awardments[AwardmentId.Oversupply].Unlocked = true;
             }
 
-            if ((mAwardmentMask & (int)AwardmentId.Medic) == (int)AwardmentId.Medic && this.Awardments.ContainsKey(AwardmentId.Medic))
+            if ((mAwardmentMask & (int)AwardmentId.Medic) != 0 && this.Awardments.ContainsKey(AwardmentId.Medic))
             {
                 this.Awardments[AwardmentId.Medic].Unlocked = true;
             }
 
-            if ((mAwardmentMask & (int)AwardmentId.Orly) == (int)AwardmentId.Orly && this.Awardments.ContainsKey(AwardmentId.Orly))
+            if ((mAwardmentMask & (int)AwardmentId.Orly) != 0 && this.Awardments.ContainsKey(AwardmentId.Orly))
             {
                 this.Awardments[AwardmentId.Orly].Unlocked = true;
             }
